@@ -1,0 +1,6 @@
+    public enum CHAR_ACTION : int
+    {
+        OFF,
+        FIRE,
+        MOVE
+    }

@@ -1,0 +1,8 @@
+    public enum CHAR_TYPE : int
+    {
+        GUNCHAR,
+        GUNDIAN,
+        DRONE,
+        WUTZI,
+        CLEANBOT
+    }

@@ -1,0 +1,5 @@
+public enum EMO_TYPE : int
+{
+	SWEATDROP = 1,
+	HEART = 2
+}

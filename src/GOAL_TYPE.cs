@@ -1,0 +1,7 @@
+public enum GOAL_TYPE : int
+{
+	NONE,
+	PRIMARY,
+	SECONDARY,
+	SECRET
+}

@@ -1,0 +1,29 @@
+public enum MAP_ID : int
+{
+	/// <summary>
+	/// NONE marks no neighbour; Worldmap.gotoMap ignores it.
+	/// </summary>
+	NONE,
+	GRASSLAND,
+	SAKURA_VALLEY,
+	WATER_ISLAND,
+	DESERT_RUINS,
+	ROCKY_PILLARS,
+	JUNGLE,
+	VULCANO,
+	RAINBOW_STAIRS,
+	CLIFFY_STEPS,
+	SUN,
+	MOON,
+	CLOUD_1,
+	CLOUD_2,
+	CLOUD_3,
+	CLOUD_4,
+	CLOUD_5,
+	FLAG_BLACK,
+	FLAG_BRONZE,
+	FLAG_SILVER,
+	FLAG_GOLD,
+  SPACE_SHIP,
+  STONE_VILLAGE
+}

@@ -1,0 +1,5 @@
+public enum PLATFORM : int
+{
+	PC,
+	PS_VITA
+}

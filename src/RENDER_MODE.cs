@@ -1,0 +1,6 @@
+public enum RENDER_MODE : int
+{
+	OPAQUE,
+	ALPHATEST,
+	TRANSPARENT
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// Cabin foreground, also frame 1 of the cabin atlas.
+/// </summary>
+public class SpaceshipCabinFG : MonoBehaviour
+{
+    private Spritemap spritemap;
+
+    void Awake()
+    {
+        spritemap = GetComponent<Spritemap>();
+    }
+
+    void Start()
+    {
+        spritemap.Initialize(ATLAS_ID.SPACESHIP_CABIN);
+        spritemap.SetFrameNum(1);
+    }
+}

@@ -1,0 +1,64 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Edit-mode tool that puts a child "handle" on each mesh vertex and copies the handle positions
+/// back into the mesh each update. The "handle" tag must exist in the project.
+/// </summary>
+[ExecuteInEditMode]
+public class VertHandler : MonoBehaviour
+{
+    // Fields
+    private Mesh mesh;
+    private Vector3[] verts;
+    private Vector3 vertPos;
+    private GameObject[] handles;
+
+    // Methods
+    private void OnEnable()
+    {
+        // Reading .mesh gives this filter its own mesh instance, so edits do not reach the shared
+        // asset.
+        this.mesh = base.GetComponent<MeshFilter>().mesh;
+        this.verts = this.mesh.vertices;
+        Vector3[] array = this.verts;
+        for (int i = 0; i < array.Length; i++)
+        {
+            Vector3 item = array[i];
+            this.vertPos = base.transform.TransformPoint(item);
+            GameObject gameObject = new GameObject("handle");
+            gameObject.transform.position = this.vertPos;
+            // Parenting keeps the world position, so localPosition equals the original vertex
+            // coordinates.
+            gameObject.transform.parent = base.transform;
+            gameObject.tag = "handle";
+            print(this.vertPos);
+        }
+    }
+
+    private void OnDisable()
+    {
+        GameObject[] array = GameObject.FindGameObjectsWithTag("handle");
+        GameObject[] array2 = array;
+        for (int i = 0; i < array2.Length; i++)
+        {
+            GameObject obj2 = array2[i];
+            // DestroyImmediate is required in edit mode. This removes every "handle" in the scene.
+            UnityEngine.Object.DestroyImmediate(obj2);
+        }
+    }
+
+    private void Update()
+    {
+        this.handles = GameObject.FindGameObjectsWithTag("handle");
+        for (int i = 0; i < this.verts.Length; i++)
+        {
+            // Handles are matched to vertices by search order, across the whole scene.
+            this.verts[i] = this.handles[i].transform.localPosition;
+        }
+        this.mesh.vertices = this.verts;
+        // Bounds and normals must follow the moved vertices or culling and lighting go stale.
+        this.mesh.RecalculateBounds();
+        this.mesh.RecalculateNormals();
+    }
+}

@@ -1,0 +1,28 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+public class XMLNodeList : ArrayList
+{
+    public XMLNodeList()
+    {
+        
+    }
+
+    // Methods
+    public XMLNode Pop()
+    {
+        XMLNode node = null;
+        // Throws on an empty list.
+        node = (XMLNode)this[base.Count - 1];
+        base.Remove(node);
+        return node;
+    }
+
+    public int Push(XMLNode item)
+    {
+        base.Add(item);
+        // Returns the new count, not the index.
+        return base.Count;
+    }
+}
