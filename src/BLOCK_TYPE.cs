@@ -13,6 +13,9 @@ public enum BLOCK_TYPE : int
 	LIQUID 		= 6,
 	TRANSIENT 	= 7,
 	DEADLY 		= 8,
-    GUN         = 9
+    GUN         = 9,
+	EMPTY		= NONE,
+	NOTYPE		= NONE,
+	HALF		= 10
 
 }

@@ -4,5 +4,6 @@
         GUNDIAN,
         DRONE,
         WUTZI,
-        CLEANBOT
+        CLEANBOT,
+        GUN = GUNCHAR
     }

@@ -8,6 +8,7 @@ public enum DECO_TYPE : int
 	/// <summary>
 	/// Used as the tilesheet x coordinate and as the shader index, so values start at 1.
 	/// </summary>
+	NONE			= 0,
 	WOODLAND		= 1,
 	JUNGLE		= 2,
 	SNOW			= 3,

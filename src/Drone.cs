@@ -548,7 +548,7 @@ public class Drone : MonoBehaviour
 	{
         if (g.GetHP() > 0)
 		{
-			if (BlockField.GetCell(GetGX(), GetGY() - 1).type == CELL_TYPE.LAND)
+			if (BlockField.GetCell(GetGX(), GetGY() - 1).type == BLOCK_TYPE.STANDARD)
 			{
 				SetDriveParticleNormal();
 			}
@@ -577,7 +577,7 @@ public class Drone : MonoBehaviour
 			{
 				c.block.GetComponent<Block>().Hit(2, g, false, false);
 				
-				if (c.type == CELL_TYPE.LAND)
+				if (c.type == BLOCK_TYPE.STANDARD)
 				{
 					TryMoving(true);
 				}

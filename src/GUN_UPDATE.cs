@@ -5,5 +5,6 @@
         /// </summary>
         UP = 1,
         DOWN = 2,
-        ALL = 0
+        ALL = 0,
+        UP_DOWN = ALL
     }

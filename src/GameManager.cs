@@ -422,7 +422,7 @@ public class Atlas {
 	}
 
 	//Calculate the UVs for the rows and columns of the frame:
-	public void SetCurrentFrame (int frame, bool applyEpsilon) {
+	public void SetCurrentFrame (int frame, bool applyEpsilon = true) {
 		// Calculate all the texture coordinates outside the update for faster calculations
 		currentFrameCol	= GetColFromFrameIdx(frame);
 		currentFrameRow	= GetRowFromFrameIdx(frame);

@@ -484,7 +484,7 @@ public class Gun : MonoBehaviour
 						if (UnityEngine.Random.value > 0.5f) itemType = 2;
 						else itemType = 3;
 						
-						Item.Create(itemType, GetGX(), GetGY(), BlockField.BF.gameObject);
+						Item.Create(itemType, GetGX(), GetGY(), BlockField.BF.gameObject, true);
 					}
 				}
 				

@@ -3,5 +3,6 @@ public enum ITEM_UPDATE : int
 {
 	UP		= 1,
 	DOWN 	= 2,
-	ALL 	= 0
+	ALL 	= 0,
+	BOTH	= ALL
 }

@@ -268,7 +268,7 @@ public class SoundManager : MonoBehaviour {
 
 	public void FadeOutMusic(){	
 
-		MapInfo map = GameManager.GetCurrentMapInfo ();
+		LevelInfo map = GameManager.GetCurrentMapInfo ();
 		FadeVolumeTo( GetMusicClip(map.musicID), 0, 2.0f );
 	}
 	/// <summary>

@@ -22,7 +22,7 @@ public class StarFieldGame : MonoBehaviour {
 	/// The starfield runs only on DeepSpace maps and stays paused during level entry.
 	/// </summary>
 	void  Start  (){
-		if (GameManager.GetCurrentMapInfo ().themeID != THEME_ID.DeepSpace || GameManager.GM.state == GAME_EVENT.LEVEL_ENTRY) {
+		if (GameManager.GetCurrentMapInfo ().themeID != THEME_ID.DeepSpace || GameManager.GM.state == GAME_STATE.INTRO) {
 			Pause ();
 		}
 	}

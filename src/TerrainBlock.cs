@@ -212,7 +212,7 @@ public class TerrainBlock : MonoBehaviour
 		{
 			// Physics-transparent tiles switch to the lit material only when drawn opaque, because
 			// ghost or forced-alpha blocks need their translucent material.
-			if (BlockLevel.GetTypeInfo(b.tileID).trans == TRANS_TYPE.PHYSICS && !isGhost && !forceAlpha)
+			if (BlockLevel.GetTypeInfo(b.tileID).trans == RENDER_MODE.OPAQUE && !isGhost && !forceAlpha)
 			{
 				renderer.material = (Material)Resources.Load("VertexLitMat");
 			}
