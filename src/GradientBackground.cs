@@ -20,9 +20,6 @@ public class GradientBackground : MonoBehaviour {
 		if (filter == null) {
 			filter = gameObject.AddComponent<MeshFilter>();
 		}
-		if (filter.mesh == null) {
-			filter.mesh = new Mesh();
-		}
 		mesh = filter.mesh;
 		if (mesh.vertexCount == 0) {
 			// A quad: two bottom vertices, then two top ones.

@@ -147,7 +147,7 @@ public class iTween : MonoBehaviour {
 		if (from.z != to.z) v.z = p >= 1f ? to.z : from.z + (to.z - from.z) * e;
 		switch (type) {
 		case TYPE.ROTATE_TO:
-			if (isLocal) transform.localEulerAngles = v; else transform.eulerAngles = v;
+			if (isLocal) transform.localRotation = Quaternion.Euler(v); else transform.rotation = Quaternion.Euler(v);
 			break;
 		case TYPE.SCALE_TO:
 		case TYPE.SCALE_BY:
@@ -162,7 +162,7 @@ public class iTween : MonoBehaviour {
 	Vector3 Get () {
 		switch (type) {
 		case TYPE.ROTATE_TO:
-			return isLocal ? transform.localEulerAngles : transform.eulerAngles;
+			return (isLocal ? transform.localRotation : transform.rotation).eulerAngles;
 		case TYPE.SCALE_TO:
 		case TYPE.SCALE_BY:
 			return transform.localScale;
