@@ -51,6 +51,7 @@ static class Scenes {
 	static void GameScene() {
 		Common<InputGame>();
 		mainCam.With(typeof(GuiCamera));
+		mainCam.camera.orthographic = true;
 		Prefabs.Child("Camera3D", null).With(typeof(Camera));
 		Bar(ItemBar.ItemBarType.INVENTAR);
 		Bar(ItemBar.ItemBarType.SAFE);
@@ -77,6 +78,7 @@ static class Scenes {
 		mainCam = Prefabs.Child("Main Camera", null).With(typeof(Camera));
 		mainCam.tag = "MainCamera";
 		guiCam = Prefabs.Child("GUICamera 2", null).With(typeof(Camera), typeof(GuiCamera2));
+		guiCam.camera.orthographic = true;
 		guiCam.camera.orthographicSize = 240;
 		gui = Prefabs.Child("GUI", null);
 		textRoot = Prefabs.Child("guiTextRoot", gui);
