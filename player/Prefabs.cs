@@ -86,19 +86,7 @@ static class Prefabs {
 			Sprite("Eyes", Sprite("Face", head));
 			return go;
 		});
-		Engine.RegisterPrefab("Chars/BoardComputer", () => {
-			GameObject go = Child("BoardComputer", null).With(typeof(BoardComputer));
-			Sprite("Face", go);
-			Sprite("Mouth", go);
-			Sprite("Eyes", go);
-			GameObject unit = Child("MobileUnit", go);
-			Sprite("Head", unit);
-			Sprite("Lines", unit);
-			for (int i = 1; i <= 3; i++) {
-				Drone("Drone" + i, unit);
-			}
-			return go;
-		});
+		Engine.RegisterPrefab("Chars/BoardComputer", () => BoardComputer());
 
 		Engine.RegisterPrefab("MenuItem", () => Text("MenuItem", null, 16).With(typeof(GuiTextHandler)));
 		Engine.RegisterPrefab("BubbleText", () => Text("BubbleText", null, 12));
@@ -119,6 +107,20 @@ static class Prefabs {
 		GameObject body = Sprite("Body", main);
 		Sprite("Flames", body);
 		Child("DriveParticle", body).With(typeof(ParticleSystem));
+		return go;
+	}
+
+	public static GameObject BoardComputer() {
+		GameObject go = Child("BoardComputer", null).With(typeof(BoardComputer));
+		Sprite("Face", go);
+		Sprite("Mouth", go);
+		Sprite("Eyes", go);
+		GameObject unit = Child("MobileUnit", go);
+		Sprite("Head", unit);
+		Sprite("Lines", unit);
+		for (int i = 1; i <= 3; i++) {
+			Drone("Drone" + i, unit);
+		}
 		return go;
 	}
 

@@ -68,6 +68,32 @@ static class Scenes {
 		Prefabs.Quad("Starfield").With(typeof(Starfield));
 		Prefabs.Child("StarsAni", null).With(typeof(ParticleSystem), typeof(StarFieldGame));
 		Prefabs.Child("EngineSound", null).AddComponent<AudioSource>().mute = true;
+		Spaceship();
+	}
+
+	// the ship of the first level (SpaceShip) with its board computer; BlockLevel drops it on other maps
+	static void Spaceship() {
+		GameObject ship = Prefabs.Child("Spaceship", null);
+		Prefabs.Sprite("CockpitBG", ship).With(typeof(SpaceshipCockpitBG));
+		Prefabs.Sprite("CockpitFG", ship).With(typeof(SpaceshipCockpitFG));
+		Prefabs.Sprite("CabinBG", ship).With(typeof(SpaceshipCabinBG));
+		Prefabs.Sprite("CabinFG", ship).With(typeof(SpaceshipCabinFG));
+		Prefabs.Sprite("CargoBG", ship).With(typeof(SpaceshipCargoBG));
+		Prefabs.Sprite("CargoFGTex", ship).With(typeof(SpaceshipCargoFG));
+		Prefabs.Sprite("CargoFGTex2", ship).With(typeof(SpaceshipCargoFG));
+		Prefabs.Sprite("DriveFlame", ship).With(typeof(SpaceshipDriveFlame));
+		Prefabs.Sprite("TutDisplay", ship).With(typeof(SpaceshipTutDisplay));
+		GameObject lights = Prefabs.Child("Lights", ship);
+		for (int i = 1; i <= 3; i++) {
+			Prefabs.Sprite("Light" + i, lights).With(typeof(SpaceshipLight));
+		}
+		Prefabs.Child("LeakParticle", ship).With(typeof(ParticleSystem));
+		Prefabs.Child("Sparks", ship).With(typeof(ParticleSystem));
+		Prefabs.BoardComputer().transform.parent = ship.transform;
+		GameObject press = Prefabs.Quad("PressSpaceBar", ship).With(typeof(AudioSource));
+		press.GetComponent<AudioSource>().mute = true;
+		Prefabs.Quad("Confirm", press);
+		Prefabs.Quad("PreAlphaText", ship);
 	}
 
 	// what every scene holds: the game manager, the input scripts, the main camera and the GUI
