@@ -135,6 +135,9 @@ static class Prefabs {
 		GameObject go = new GameObject(name);
 		if (parent != null) {
 			go.transform.parent = parent.transform;
+			go.transform.localPosition = Vector3.zero;
+			go.transform.localRotation = Quaternion.identity;
+			go.transform.localScale = Vector3.one;
 		}
 		return go;
 	}
@@ -146,8 +149,8 @@ static class Prefabs {
 		return go;
 	}
 
-	// an object with a renderer and a quad mesh: four vertices in the order Spritemap writes UVs
-	// (lower left, lower right, upper left, upper right), with colours for Block.Colorize
+	// an object with a renderer, its material and a quad mesh: four vertices in the order Spritemap
+	// writes UVs (lower left, lower right, upper left, upper right), with colours for Block.Colorize
 	public static GameObject Quad(string name, GameObject parent = null) {
 		GameObject go = Child(name, parent);
 		Mesh m = new Mesh();
@@ -156,7 +159,7 @@ static class Prefabs {
 		m.colors = new Color[] { Color.white, Color.white, Color.white, Color.white };
 		m.triangles = new int[] { 0, 2, 1, 2, 3, 1 };
 		go.AddComponent<MeshFilter>().mesh = m;
-		go.AddComponent<Renderer>();
+		go.AddComponent<Renderer>().sharedMaterial = new Material();
 		return go;
 	}
 
@@ -165,9 +168,12 @@ static class Prefabs {
 		return Quad(name, parent).With(typeof(Spritemap));
 	}
 
+	// a GUIText with its font's size and material
 	public static GameObject Text(string name, GameObject parent, int fontSize) {
 		GameObject go = Child(name, parent);
-		go.AddComponent<GUIText>().fontSize = fontSize;
+		GUIText text = go.AddComponent<GUIText>();
+		text.fontSize = fontSize;
+		text.material = new Material();
 		return go;
 	}
 }
