@@ -375,14 +375,9 @@ namespace UnityEngine
 
 		// ---- Instantiate
 
-		internal static Object Clone(Object original)
+		internal static Object Clone(Object original, Vector3? position, Quaternion rotation)
 		{
-			GameObject src = original as GameObject ?? (original is Component ? ((Component)original).gameObject : null);
-			if (src == null) {
-				Object copy = (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
-				copy.name = original.name + "(Clone)";
-				return copy;
-			}
+			GameObject src = original as GameObject ?? ((Component)original).gameObject;
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			List<Component[]> pairs = new List<Component[]>();
 			List<GameObject> made = new List<GameObject>();
@@ -394,8 +389,8 @@ namespace UnityEngine
 			} finally { cloning = was; }
 			foreach (Component[] p in pairs) CopyFields(p[0], p[1], map);
 			root.name = src.name + "(Clone)";
-			root.transform.localPosition = src.transform.position;
-			root.transform.localRotation = src.transform.rotation;
+			root.transform.localPosition = position ?? src.transform.position;
+			root.transform.localRotation = position.HasValue ? rotation : src.transform.rotation;
 			if (mode == Mode.Live && !cloning) AwakeAll(made);
 			return original is GameObject ? (Object)root : (Object)map[original];
 		}
