@@ -10,7 +10,9 @@
 // and piped input plays the same as typed input. A one-frame press reaches the scripts that read a
 // key going down (menus, rotation, bubbles); those that poll a held key every 0.1 s (moving a
 // falling block) need `hold KEY 0.1`, and fades and flights need a `wait`.
-// It stops at the end of its input or when the game calls Application.Quit.
+// It stops at the end of its input or when the game calls Application.Quit. The save (PlayerPrefs)
+// goes to the file named by the environment variable PLAYER_PREFS, else player-prefs.txt in the
+// temp folder, so it lasts from run to run as a player's would.
 using System;
 using System.Globalization;
 using System.IO;

@@ -39,6 +39,7 @@ static class Scenes {
 			sprite.GetComponent<WorldmapSprite>().mapID = id;
 			Quaternion q = li.worldmapPos;
 			sprite.transform.localPosition = new Quaternion(-q.x, -q.y, -q.z, q.w) * new Vector3(0, 0, -GLOBE);
+			// LevelInfo has no entry for the FLAG_ ids MapFlag defaults to, so the flag takes its level's id
 			Prefabs.Sprite("MapFlag", sprite).With(typeof(MapFlag)).GetComponent<MapFlag>().mapID = id;
 		}
 		Prefabs.Sun().transform.position = new Vector3(2, 2, 4);
