@@ -84,7 +84,9 @@ namespace UnityEngine
 			time += deltaTime;
 			Input.NewFrame();
 
-			foreach (Behaviour b in Live()) StartOnce(b);
+			List<Behaviour> starting = Live();
+			starting.Sort((a, c) => a.serial - c.serial);
+			foreach (Behaviour b in starting) StartOnce(b);
 			foreach (Behaviour b in Live()) if (b.started) Call(b, Hook(b).fixedUpdate);
 			foreach (Behaviour b in Live()) {
 				StartOnce(b);

@@ -171,6 +171,9 @@ namespace UnityEngine
 	public class Behaviour : Component
 	{
 		internal bool isEnabled = true, awoken, started;
+		// Creation order: Start runs in it, as Unity starts the components added earlier first.
+		internal readonly int serial = ++created;
+		static int created;
 
 		public bool enabled
 		{
