@@ -84,9 +84,11 @@ namespace UnityEngine
 			time += deltaTime;
 			Input.NewFrame();
 
-			List<Behaviour> starting = Live();
-			starting.Sort((a, c) => a.serial - c.serial);
-			foreach (Behaviour b in starting) StartOnce(b);
+			// Components that a Start creates start in the same pass, after the older ones.
+			for (List<Behaviour> starting; (starting = Live().FindAll(b => !b.started)).Count > 0; ) {
+				starting.Sort((a, c) => a.serial - c.serial);
+				foreach (Behaviour b in starting) StartOnce(b);
+			}
 			foreach (Behaviour b in Live()) if (b.started) Call(b, Hook(b).fixedUpdate);
 			foreach (Behaviour b in Live()) {
 				StartOnce(b);
