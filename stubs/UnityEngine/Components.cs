@@ -145,7 +145,8 @@ namespace UnityEngine
 			{
 				if (value == content) return;
 				content = value;
-				if (enabled && go != null && !go.asset && go.activeInHierarchy) Engine.Out.WriteLine("text " + go.name + ": " + value);
+				// one line a change: a line break shows as \n
+				if (enabled && go != null && !go.asset && go.activeInHierarchy) Engine.Out.WriteLine("text " + go.name + ": " + (value ?? "").Replace("\n", "\\n"));
 			}
 		}
 	}
