@@ -58,6 +58,8 @@ static class Prefabs {
 		Engine.RegisterPrefab("Chars/Sun", () => Sun());
 		Engine.RegisterPrefab("Chars/Gun", () => {
 			GameObject main, go = Unit("Gun", typeof(Gunchar), null, false, out main);
+			// a player's unit starts active; Gun.Start makes the crew inactive
+			go.GetComponent<Gun>().active = true;
 			Sprite("Eyes", Sprite("Body", main));
 			Sprite("ShoesFront", main);
 			Sprite("ShoesBack", main);
