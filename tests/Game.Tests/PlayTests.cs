@@ -17,7 +17,8 @@ static class Play {
 		GameManager.I = null;
 		string root = Root();
 		Engine.ResourcesPath = Path.Combine(root, "src", "Resources");
-		Engine.PlayerPrefsPath = Path.GetTempFileName();
+		Engine.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Environment.ProcessId);
+		File.Delete(Engine.PlayerPrefsPath);
 		Engine.InputSettingsPath = Path.Combine(root, "player", "input.txt");
 		Scenes.Register();
 		Prefabs.Register();
