@@ -18,8 +18,6 @@ using System.Globalization;
 using System.IO;
 using UnityEngine;
 
-[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Game.Tests")]
-
 static class Program {
 	const float FRAME = 1f / 60;
 

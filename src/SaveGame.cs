@@ -22,8 +22,6 @@ public class SaveGame : MonoBehaviour {
         SG = this;
         I = this;
 
-        Reset();
-
         string s = PlayerPrefs.GetString("slots");
 		if (!string.IsNullOrEmpty (s)) {
 			BinaryFormatter bf = new BinaryFormatter ();

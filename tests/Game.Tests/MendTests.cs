@@ -22,7 +22,7 @@ public class MendTests
 	}
 
 	// SaveGame.Awake calls Reset(), which saves fresh slots, before it reads the save
-	[Fact(Skip = "src/SaveGame.cs Awake: Reset() overwrites the save before it is read")]
+	[Fact]
 	public void EmptySafeSlotStaysEmptyAfterReload()
 	{
 		string prefs = Path.GetTempFileName();
