@@ -5,7 +5,7 @@ using Xunit;
 [Collection("Engine")]
 public class BlockFieldTests
 {
-	System.IO.StringWriter log = GameSceneSetup.Start();
+	System.IO.StringWriter log = Play.Start("GameScene");
 	BlockField field = BlockField.BF;
 
 	// without the level's script, whose intro moves the camera

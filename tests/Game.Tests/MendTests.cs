@@ -9,7 +9,7 @@ public class MendTests
 	[Fact]
 	public void DeadEnemysLootCanBePickedUp()
 	{
-		StringWriter log = GameSceneSetup.Start();
+		StringWriter log = Play.Start("GameScene");
 		Gun enemy = GunUtils.I.guns.Find(g => g.isEnemy);
 		int gx = enemy.GetGX(), gy = enemy.GetGY();
 		Assert.Null(Item.PickItemAt(gx, gy));
@@ -21,19 +21,18 @@ public class MendTests
 		Assert.DoesNotContain("exception", log.ToString());
 	}
 
-	// SaveGame.Awake calls Reset(), which saves fresh slots, before it reads the save
 	[Fact]
 	public void EmptySafeSlotStaysEmptyAfterReload()
 	{
 		string prefs = Path.GetTempFileName();
-		GameSceneSetup.Start(prefs);
+		Play.Start("GameScene", prefs);
 		// a new save has every slot empty (NONE); slot 1 gets a block
 		SaveGame.SG.GetSafe()[1] = new SafeObject(BLOCK_TYPE.STANDARD, 65, new int[][] { new int[] { 1, 1 } });
 		SaveGame.SG.Save();
 		SaveGame saved = SaveGame.SG;
 
 		// the level reads the save again and restores the safe
-		StringWriter log = GameSceneSetup.Start(prefs);
+		StringWriter log = Play.Start("GameScene", prefs);
 
 		Assert.NotSame(saved, SaveGame.SG);
 		Assert.NotNull(ItemBar.SAFE.safeData[1]);

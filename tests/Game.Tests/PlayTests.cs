@@ -4,11 +4,11 @@ using UnityEngine;
 using Xunit;
 
 // Drives the game as the start program does: its scene and prefab builders, the repo's data and
-// input settings, a fresh save, frames of 1/60 s.
+// input settings, a save (a fresh one unless named), frames of 1/60 s; a scene opens with its first frame.
 static class Play {
 	public const float FRAME = 1f / 60;
 
-	public static StringWriter Start(string scene) {
+	public static StringWriter Start(string scene, string prefs = null) {
 		StringWriter log = new StringWriter();
 		Engine.Reset();
 		Engine.Out = log;
@@ -17,13 +17,16 @@ static class Play {
 		GameManager.I = null;
 		string root = Root();
 		Engine.ResourcesPath = Path.Combine(root, "src", "Resources");
-		Engine.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Environment.ProcessId);
-		File.Delete(Engine.PlayerPrefsPath);
+		Engine.PlayerPrefsPath = prefs ?? Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Environment.ProcessId);
+		if (prefs == null) {
+			File.Delete(Engine.PlayerPrefsPath);
+		}
 		Engine.InputSettingsPath = Path.Combine(root, "player", "input.txt");
 		Scenes.Register();
 		Prefabs.Register();
 		if (scene != null) {
 			Engine.LoadScene(scene);
+			Engine.Frame(FRAME);
 		}
 		return log;
 	}
