@@ -439,7 +439,11 @@ namespace UnityEngine
 						if (v != null && map.TryGetValue(v, out m)) v = m;
 						f.SetValue(dst, v);
 					} else if (Serialized(f)) {
-						f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));
+						// Unity's serializer keeps no null list or array: it comes back empty
+						object v = CopyValue(f.GetValue(src), map, 0);
+						if (v == null && f.FieldType.IsArray) v = Array.CreateInstance(f.FieldType.GetElementType(), 0);
+						else if (v == null && typeof(IList).IsAssignableFrom(f.FieldType)) v = Activator.CreateInstance(f.FieldType);
+						f.SetValue(dst, v);
 					}
 				}
 			}
