@@ -65,7 +65,7 @@ static class Program {
 	}
 
 	// runs frames for that much game time, at least one
-	static void Run(float seconds) {
+	internal static void Run(float seconds) {
 		int frames = Math.Max(1, (int)Math.Round(seconds / FRAME));
 		for (int i = 0; i < frames && !Engine.QuitRequested; i++) {
 			Engine.Frame(FRAME);
@@ -74,7 +74,7 @@ static class Program {
 
 	// the repository's root: the first folder above the executable (or the current folder) that
 	// holds src/Game.csproj
-	static string Root() {
+	internal static string Root() {
 		foreach (string start in new string[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() }) {
 			for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent) {
 				if (File.Exists(Path.Combine(d.FullName, "src", "Game.csproj"))) {

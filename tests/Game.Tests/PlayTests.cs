@@ -15,7 +15,7 @@ static class Play {
 		// the game manager outlives scenes; Reset destroys it but its singleton field stays
 		GameManager.GM = null;
 		GameManager.I = null;
-		string root = Root();
+		string root = Program.Root();
 		Engine.ResourcesPath = Path.Combine(root, "src", "Resources");
 		Engine.PlayerPrefsPath = prefs ?? Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Environment.ProcessId);
 		if (prefs == null) {
@@ -32,9 +32,7 @@ static class Play {
 	}
 
 	public static void Run(float seconds) {
-		for (int i = 0; i < Math.Max(1, (int)Math.Round(seconds / FRAME)); i++) {
-			Engine.Frame(FRAME);
-		}
+		Program.Run(seconds);
 	}
 
 	public static void Key(string key) {
@@ -42,15 +40,6 @@ static class Play {
 		Run(FRAME);
 		Engine.Release(key);
 		Run(FRAME);
-	}
-
-	static string Root() {
-		for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent) {
-			if (File.Exists(Path.Combine(d.FullName, "src", "Game.csproj"))) {
-				return d.FullName;
-			}
-		}
-		throw new DirectoryNotFoundException("src/Game.csproj");
 	}
 }
 
