@@ -9,13 +9,10 @@ using Xunit;
 [Collection("Engine")]
 public class DataTests
 {
-	// every level the world map offers
+	// the levels the world map links, and SakuraValley, the still scene of the Artwork script
 	public static IEnumerable<object[]> Levels() {
-		foreach (MAP_ID id in Enum.GetValues(typeof(MAP_ID))) {
-			LevelInfo li = LevelInfo.GetLevelInfo(id);
-			if (li != null && li.nextMap != null) {
-				yield return new object[] { id };
-			}
+		foreach (MAP_ID id in new MAP_ID[] { MAP_ID.SPACE_SHIP, MAP_ID.GRASSLAND, MAP_ID.STONE_VILLAGE, MAP_ID.SAKURA_VALLEY }) {
+			yield return new object[] { id };
 		}
 	}
 
