@@ -178,9 +178,10 @@ public class BlockField : MonoBehaviour
 		new int[][] {new int[] {1,0}, new int[] {1,1}, new int[] {0,1}},
 		new int[][] {new int[] {0,1}, new int[] {1,1}, new int[] {1,0}},
 		new int[][] {new int[] {1,1}, new int[] {1,0}},
-		new int[][] {new int[] {1,1}, new int[] {1,1}},
+		new int[][] {new int[] {0,1}, new int[] {1,1}, new int[] {0,1}},
 		new int[][] {new int[] {1,1,1,1}},
-		new int[][] {new int[] {0,1}, new int[] {1,1}, new int[] {0,1}}
+		new int[][] {new int[] {0,1,0}, new int[] {1,1,1}},
+		new int[][] {new int[] {1,1}, new int[] {1,1}}
 	};
 
 	// A shape index of -1 draws the next shape at random.
@@ -543,13 +544,18 @@ public class BlockField : MonoBehaviour
 
 	/// <summary>
 	/// The landed block joins the grid as field blocks with the variation and shade of its shape;
-	/// a dropped item becomes an item.
+	/// a dropped item is used by the gun it lands on, else it becomes an item.
 	/// </summary>
 	void SetBlock()
 	{
 		DropBlock db = currentBlock;
 		if (db.isItem) {
-			Item.Create(db.tileID, db.GetGX(), db.GetGY(), gameObject, true);
+			Gun gun = GunUtils.I.PickGunAt(db.GetGX(), db.GetGY());
+			if (gun != null) {
+				UseItem(gun, (ITEM)db.tileID);
+			} else {
+				Item.Create(db.tileID, db.GetGX(), db.GetGY(), gameObject, true);
+			}
 		} else {
 			List<Block> blocks = new List<Block>();
 			for (int x = 0; x < db.GetShapeWidth(); x++) {
@@ -586,6 +592,33 @@ public class BlockField : MonoBehaviour
 
 		RemoveDropBlock();
 		GameSim.I.BlockIsFinish();
+	}
+
+	/// <summary>
+	/// The gun takes the item by the method its name matches, one step of it; a speed item starts
+	/// the speed-gun steps after the settle.
+	/// </summary>
+	void UseItem(Gun gun, ITEM item)
+	{
+		switch (item) {
+		case ITEM.AMMO:
+			gun.AddPower(1);
+			break;
+		case ITEM.ARMOR:
+			gun.AddArmor(1);
+			break;
+		case ITEM.REPAIR:
+			gun.Repair();
+			break;
+		case ITEM.AIM:
+			gun.UpgradeAim();
+			break;
+		case ITEM.SPEED:
+			gun.InitSpeedUp();
+			GameSim.I.InitSpeedGun();
+			break;
+		}
+		CoreScript.I.NoticeCollectItem(item);
 	}
 
 	/// <summary>
