@@ -247,6 +247,7 @@ public class Worldmap : MonoBehaviour
                  this.StopCoroutine("scrollToCurrentMap");
                  showIntroFly = false;
                  SoundManager.I.FadeVolumeTo(SoundManager.SM.GetSoundClip(SOUND_ID.Wind), 0, 2);
+                 GameManager.I.state = GAME_STATE.LOADING;
                   Application.LoadLevel("GameScene");
                 });
             }
