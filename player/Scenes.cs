@@ -41,6 +41,10 @@ static class Scenes {
 			sprite.transform.localPosition = new Quaternion(-q.x, -q.y, -q.z, q.w) * new Vector3(0, 0, -GLOBE);
 			// LevelInfo has no entry for the FLAG_ ids MapFlag defaults to, so the flag takes its level's id
 			Prefabs.Sprite("MapFlag", sprite).With(typeof(MapFlag)).GetComponent<MapFlag>().mapID = id;
+			// the ship lands on GrassLand after the SpaceShip level and shakes the globe, its grandparent
+			if (id == MAP_ID.GRASSLAND) {
+				Prefabs.Sprite("MiniSpaceship", sprite).With(typeof(MiniSpaceship));
+			}
 		}
 		Prefabs.Sun().transform.position = new Vector3(2, 2, 4);
 		Prefabs.Quad("Starfield").With(typeof(Starfield));
