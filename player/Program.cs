@@ -12,7 +12,8 @@
 // falling block) need `hold KEY 0.1`, and fades and flights need a `wait`.
 // It stops at the end of its input or when the game calls Application.Quit. The save (PlayerPrefs)
 // goes to the file named by the environment variable PLAYER_PREFS, else player-prefs.txt in the
-// temp folder, so it lasts from run to run as a player's would.
+// temp folder, so it lasts from run to run as a player's would. RANDOM_SEED, when set, seeds the
+// engine's Random, so that the same input plays the same game again.
 using System;
 using System.Globalization;
 using System.IO;
@@ -27,6 +28,10 @@ static class Program {
 		Engine.PlayerPrefsPath = Environment.GetEnvironmentVariable("PLAYER_PREFS")
 			?? Path.Combine(Path.GetTempPath(), "player-prefs.txt");
 		Engine.InputSettingsPath = Path.Combine(AppContext.BaseDirectory, "input.txt");
+		string seed = Environment.GetEnvironmentVariable("RANDOM_SEED");
+		if (seed != null) {
+			UnityEngine.Random.seed = int.Parse(seed);
+		}
 		Scenes.Register();
 		Prefabs.Register();
 		Engine.LoadScene("TitleMenu");
