@@ -152,9 +152,9 @@ public class GameManager : MonoBehaviour {
 		GameManager.GM = this;
 		GameManager.I = this;
 
-		MsgUtils.I.LoadLanguage(MsgUtils.Language.english);
-		// SaveGame must be added before the last line reads the save from it.
+		// SaveGame must be added before the lines below read the save from it.
 		gameObject.AddComponent<SaveGame>();
+		MsgUtils.I.LoadLanguage(SaveGame.SG.GetSaveGame().language);
 		gameObject.AddComponent<SoundManager>();
 		state = GAME_STATE.INIT;
 		currentMap = SaveGame.SG.GetSaveGame().lastMap;

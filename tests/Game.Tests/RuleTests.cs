@@ -128,8 +128,10 @@ public class RuleTests
 		Assert.Equal("SPRACHE", MsgUtils.I.Msg("LANGUAGE"));
 		Assert.DoesNotContain("exception", log.ToString());
 
-		Play.Start("TitleMenu", prefs);
+		log = Play.Start("TitleMenu", prefs);
 		Assert.Equal(MsgUtils.Language.german.ToString(), SaveGame.SG.GetSaveGame().language);
+		// the next start comes up in German
+		Assert.Contains("text LEERTASTE DRÜCKEN: <LEERTASTE DRÜCKEN>", log.ToString());
 		MsgUtils.I.LoadLanguage(MsgUtils.Language.english);
 		File.Delete(prefs);
 	}
