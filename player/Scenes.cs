@@ -110,7 +110,7 @@ static class Scenes {
 		gui = Prefabs.Child("GUI", null);
 		textRoot = Prefabs.Child("guiTextRoot", gui);
 		textRoot.transform.localPosition = new Vector3(0.5f, 0.5f, 0);
-		Prefabs.Text("GUIFPS", textRoot, 12).guiText.enabled = false;
+		Prefabs.Text("GUIFPS", textRoot, 12).With(typeof(GuiFPS)).guiText.enabled = false;
 		return input;
 	}
 

@@ -86,4 +86,13 @@ public class PlayTests
 		Assert.NotNull(BlockField.currentBlock);
 		Assert.DoesNotContain("exception", log.ToString());
 	}
+
+	[Fact]
+	public void F1ShowsTheFrameRate()
+	{
+		StringWriter log = Play.Start("TitleMenu");
+		Play.Key("f1");
+		Play.Run(1);
+		Assert.Contains("text GUIFPS: 60 FPS", log.ToString());
+	}
 }
