@@ -129,6 +129,8 @@ public class TitleScreenMenu : AbstractMenu
 				case MENU_OPTIONS_RESET:
 					SaveGame.SG.Reset();
 					MsgUtils.I.LoadLanguage(SaveGame.SG.GetSaveGame().language);
+					SoundManager.SM.MusicOn = SaveGame.SG.GetSaveGame().musicOn;
+					SoundManager.SM.SoundOn = SaveGame.SG.GetSaveGame().soundOn;
 					// Rebuilds the tables but does not redraw, so the display updates on the next
 					// navigation.
 					PrepareMenuData();

@@ -135,4 +135,24 @@ public class RuleTests
 		MsgUtils.I.LoadLanguage(MsgUtils.Language.english);
 		File.Delete(prefs);
 	}
+
+	[Fact]
+	public void ResetGameTurnsTheSoundBackOn()
+	{
+		StringWriter log = Play.Start("TitleMenu");
+		Play.Run(1);
+		// the slot prompt, OPTIONS, SOUND off, RESET GAME, a key that redraws the menu
+		Play.Key("space");
+		Play.Key("down");
+		Play.Key("space");
+		Play.Key("down");
+		Play.Key("space");
+		Play.Key("down");
+		Play.Key("down");
+		Play.Key("space");
+		Play.Key("down");
+
+		Assert.Contains("text SOUND: SOUND: ON", log.ToString().Substring(log.ToString().LastIndexOf("reset")));
+		Assert.DoesNotContain("exception", log.ToString());
+	}
 }
