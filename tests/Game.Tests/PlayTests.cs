@@ -95,4 +95,23 @@ public class PlayTests
 		Play.Run(1);
 		Assert.Contains("text GUIFPS: 60 FPS", log.ToString());
 	}
+
+	[Fact]
+	public void WKeyTurnsTheGlobeByRadians()
+	{
+		StringWriter log = Play.Start("WorldmapScene");
+		// the opening scroll to GrassLand
+		Play.Run(6);
+		Assert.False(Worldmap.I.isScrolling);
+		Transform globe = GameObject.Find("Worldmap").transform;
+		Quaternion before = globe.rotation;
+
+		// 0.4 a second, in radians
+		Engine.Press("w");
+		Play.Run(1);
+		Engine.Release("w");
+
+		Assert.InRange(2 * Math.Acos((globe.rotation * Quaternion.Inverse(before)).w), 0.38, 0.42);
+		Assert.DoesNotContain("exception", log.ToString());
+	}
 }
