@@ -128,9 +128,31 @@ public class RuleTests
 		Assert.Equal("SPRACHE", MsgUtils.I.Msg("LANGUAGE"));
 		Assert.DoesNotContain("exception", log.ToString());
 
-		Play.Start("TitleMenu", prefs);
+		log = Play.Start("TitleMenu", prefs);
 		Assert.Equal(MsgUtils.Language.german.ToString(), SaveGame.SG.GetSaveGame().language);
+		// the next start comes up in German
+		Assert.Contains("text LEERTASTE DRÜCKEN: <LEERTASTE DRÜCKEN>", log.ToString());
 		MsgUtils.I.LoadLanguage(MsgUtils.Language.english);
 		File.Delete(prefs);
+	}
+
+	[Fact]
+	public void ResetGameTurnsTheSoundBackOn()
+	{
+		StringWriter log = Play.Start("TitleMenu");
+		Play.Run(1);
+		// the slot prompt, OPTIONS, SOUND off, RESET GAME, a key that redraws the menu
+		Play.Key("space");
+		Play.Key("down");
+		Play.Key("space");
+		Play.Key("down");
+		Play.Key("space");
+		Play.Key("down");
+		Play.Key("down");
+		Play.Key("space");
+		Play.Key("down");
+
+		Assert.Contains("text SOUND: SOUND: ON", log.ToString().Substring(log.ToString().LastIndexOf("reset")));
+		Assert.DoesNotContain("exception", log.ToString());
 	}
 }
