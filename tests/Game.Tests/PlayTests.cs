@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -113,5 +115,110 @@ public class PlayTests
 
 		Assert.InRange(2 * Math.Acos((globe.rotation * Quaternion.Inverse(before)).w), 0.38, 0.42);
 		Assert.DoesNotContain("exception", log.ToString());
+	}
+}
+
+// Plays the SpaceShip level from the title as a player would: Action confirms the bubbles, each block the tutorial asks for is turned like its blinking ghost and dropped
+// on the spot it marks, and each shot goes at the first angle whose drawn arc ends on an item or
+// the TNT.
+[Collection("Engine")]
+public class SpaceShipPlayTests
+{
+	[Fact]
+	public void SpaceShipPlaysThroughTheCrashToGrassLand()
+	{
+		UnityEngine.Random.seed = 1;
+		StringWriter log = Play.Start("TitleMenu");
+		Play.Run(1);
+		Play.Key("space");
+		Play.Key("space");
+		Play.Run(8);
+		Play.Key("left");
+		Play.Run(2);
+		Play.Key("space");
+		Play.Run(3);
+		Assert.Equal(MAP_ID.SPACE_SHIP, GameManager.I.currentMap);
+		Gun player = GunUtils.I.FindByLabel("Player");
+
+		int shots = 0;
+		for (int i = 0; i < 60 * 600 && !(Application.loadedLevelName == "GameScene" && GameManager.I.currentMap == MAP_ID.GRASSLAND); i++) {
+			bool placing = BlockField.currentBlock != null && GameSim.I.mode == MODE.MODE_BLOCK_FALL && BlockField.BF.desiredPosObserver != null;
+			bool aiming = GameSim.I.mode == MODE.MODE_GUNS_AIMING && GunUtils.I.current == player && !Trajectory.locked;
+			if ((placing || aiming) && InputGame.I.inputEnabled && !InputGame.I.leftRightLocked) {
+				if (placing) {
+					Place(BlockField.currentBlock);
+				} else {
+					Shoot(player, shots++);
+				}
+			} else if (i % 20 == 0) {
+				// Action finishes a bubble's typing, then confirms it
+				Play.Key("space");
+			}
+			Engine.Frame(Play.FRAME);
+		}
+		// the crew after the crash, in GrassLand
+		Play.Run(10);
+
+		Assert.Contains("text BubbleText(Clone): " + MsgUtils.I.Msg("computer.tip.item.ammo"), log.ToString());
+		Assert.Contains("text BubbleText(Clone): " + MsgUtils.I.Msg("computer.tip.item.armor"), log.ToString());
+		Assert.Contains("sound " + SOUND_ID.ShipCrash, log.ToString());
+		Assert.Equal(MAP_ID.GRASSLAND, GameManager.I.currentMap);
+		Assert.Equal(2, log.ToString().Split('\n').Count(l => l == "scene GameScene"));
+		Assert.Contains("text BubbleText(Clone): " + MsgUtils.I.Msg("baselevel.1.commander.check"), log.ToString());
+		Assert.DoesNotContain("exception", log.ToString());
+	}
+
+	// turns the block like the tutorial's ghost, if there is one, moves it over the marked spot and
+	// holds Action until it lands
+	static void Place(DropBlock block) {
+		DropBlock ghost = BlockField.BF.GetComponentsInChildren<DropBlock>().FirstOrDefault(d => d != block && !d.isGhost);
+		for (int turn = 0; ghost != null && turn < 4 && !Same(block.shape, ghost.shape); turn++) {
+			Play.Key("up");
+		}
+		for (int step = 0; step < 40 && block.GetGX() != (int)BlockField.BF.desiredPos.x; step++) {
+			string key = block.GetGX() > BlockField.BF.desiredPos.x ? "left" : "right";
+			Engine.Press(key);
+			for (int x = block.GetGX(), f = 0; f < 30 && block.GetGX() == x; f++) {
+				Engine.Frame(Play.FRAME);
+			}
+			Engine.Release(key);
+			Play.Run(Play.FRAME);
+		}
+		Engine.Press("space");
+		for (int f = 0; f < 600 && BlockField.currentBlock == block; f++) {
+			Engine.Frame(Play.FRAME);
+		}
+		Engine.Release("space");
+		Play.Run(Play.FRAME);
+	}
+
+	static bool Same(int[][] a, int[][] b) {
+		return a.Length == b.Length && a.Zip(b, (x, y) => x.SequenceEqual(y)).All(s => s);
+	}
+
+	// sweeps the angles, then fires at one whose arc ends on an item or the TNT, the next one on
+	// each try, so a shot that misses is not fired again
+	static void Shoot(Gun gun, int tries) {
+		List<int> hits = new List<int>();
+		for (int angle = 1; angle < GunUtils.I.gunAngles.Length; angle++) {
+			Turn(gun, angle);
+			Vector2 target = gun.DrawTrajectory();
+			Block b = BlockField.GetBlockFromCell((int)target.x, (int)target.y);
+			if (Item.PickItemAt((int)target.x, (int)target.y) != null || (b != null && b.tileID == 138)) {
+				hits.Add(angle);
+			}
+		}
+		Turn(gun, hits.Count > 0 ? hits[tries % hits.Count] : GunUtils.I.gunAngles.Length - 1);
+		Play.Key("space");
+	}
+
+	static void Turn(Gun gun, int angle) {
+		string key = angle > gun.GetAngleID() ? "up" : "down";
+		Engine.Press(key);
+		for (int f = 0; f < 600 && gun.GetAngleID() != angle; f++) {
+			Engine.Frame(Play.FRAME);
+		}
+		Engine.Release(key);
+		Play.Run(Play.FRAME);
 	}
 }
