@@ -146,9 +146,9 @@ public class GrassLand : CoreScript {
     public override void NoticeBlockItem(Block item) {
         switch (item.tileID) {
         case 18:
-            // The terrain-block tip needs the manual to be past step 3 and no scene running. The 1
-            // s delay lets the block settle first. item is checked again because it may be gone by
-            // then.
+            // The terrain-block tip needs the manual to be closed (step 4) and no scene running.
+            // The 1 s delay lets the block settle first. item is checked again because it may be
+            // gone by then.
             if (!scriptInAction && !noticeBlockGrass && manualStep >= 4) {
                 GameManager.DelayCallback(1.0f, () => {
                     noticeBlockGrass = true;
@@ -462,6 +462,12 @@ public class GrassLand : CoreScript {
             if (round == 3 && !skipPushTut) {
                 ComputerSays("baselevel.1.computer.pushupreminder");
             }
+            // The safe tutorial comes once, after the mute shot and the push reminder, in the first
+            // round free of other scenes. After a restart it is skipped, like the mute shot.
+            if (round >= 4 && noticeMuteGun && !skipShiftTut && !safeTutFinished && !scriptInAction) {
+                safeTutFinished = true;
+                StartCoroutine("ScriptSafeTut");
+            }
             if (gundianHits > 0 && gundianHits <= 3) {
                 ScriptUtils.PrepareBubble(speechBubble4, MsgUtils.I.Msg("baselevel.1.gundian.hit" + gundianHits), GuiSpeechBubble.TipMode.LEFT, gundian.gameObject, GuiSpeechBubble.Mode.PINK, false);
             }
@@ -531,6 +537,7 @@ public class GrassLand : CoreScript {
                 confirmationCallback = delegate() {
                     GameManager.DelayCallback(2.0f, () => {
                         computer.HideManual();
+                        manualStep = 4;
                         Bird.CreateSwarm(new Vector3(-30, 30, 45), BlockField.I.gameObject, 1, 20);
                         Bird.CreateSwarm(new Vector3(-40, 30, 45), BlockField.I.gameObject, 1, 20);
                     });
