@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -113,5 +115,109 @@ public class PlayTests
 
 		Assert.InRange(2 * Math.Acos((globe.rotation * Quaternion.Inverse(before)).w), 0.38, 0.42);
 		Assert.DoesNotContain("exception", log.ToString());
+	}
+
+	// GrassLand played through at 20x (tab: the bubbles confirm themselves). Each falling block goes
+	// where it lets the player's gun walk farthest without closing in on a drone, each shot is aimed
+	// by the drawn trajectory at a foe in view (the Gundian once it fights), else the gun is muted;
+	// z and 1 answer the mute and safe tutorials.
+	[Fact]
+	public void GrassLandFromTheSafeTutorialThroughTheBossToTheTitle()
+	{
+		UnityEngine.Random.seed = 1;
+		StringWriter log = Play.Start("GameScene");
+		Engine.Press("tab");
+		DropBlock placed = null;
+		bool safed = false, unsafed = false, boss = false;
+		for (int f = 0; f < 6000 && Application.loadedLevelName == "GameScene"; f++) {
+			Gun player = GunUtils.I.FindByLabel("Player");
+			boss |= GameManager.I.state == GAME_STATE.BOSS;
+			if (!safed && BlockField.currentBlock != null && InputGame.I.unsafeLocked && !ItemBar.safeIsLocked) {
+				Play.Key("z");
+				safed = true;
+			} else if (safed && !unsafed && !InputGame.I.unsafeLocked) {
+				Play.Key("1");
+				unsafed = true;
+			} else if (GameSim.I.mode == MODE.MODE_BLOCK_FALL && BlockField.currentBlock != null && BlockField.currentBlock != placed) {
+				placed = BlockField.currentBlock;
+				Place(placed, player);
+			} else if (GameSim.I.mode == MODE.MODE_GUNS_AIMING && InputGame.I.actionLocked && !InputGame.I.action2Locked) {
+				Play.Key("z");
+			} else if (GameSim.I.mode == MODE.MODE_GUNS_AIMING && !InputGame.I.actionLocked) {
+				Play.Key(GunUtils.I.current == null || Aim(GunUtils.I.current) || InputGame.I.action2Locked ? "space" : "z");
+			} else {
+				Engine.Frame(Play.FRAME);
+			}
+		}
+		foreach (string key in new string[] { "computer.safe1", "computer.safe2.done", "computer.safe3.done", "gundian.welcome", "computer.gundianhit_1", "computer.demoend" }) {
+			Assert.Contains(MsgUtils.I.Msg("baselevel.1." + key), log.ToString());
+		}
+		Assert.Contains(MsgUtils.I.Msg("computer.tip.item.terrainblock"), log.ToString());
+		Assert.True(boss);
+		Assert.Equal("TitleMenu", Application.loadedLevelName);
+		Assert.DoesNotContain("exception", log.ToString());
+	}
+
+	static bool Solid(int x, int y, HashSet<Vector2> add)
+	{
+		return !BlockField.IsPassable(x, y) || add.Contains(new Vector2(x, y)) || Item.PickItemAt(x, y) != null;
+	}
+
+	// the gun's walk by BlockField.IsGunPassable, 10 a step; much less for a cell of the next
+	// round's moves next to a drone (a drone that meets a gun blows up the level)
+	static float Walk(Gun g, HashSet<Vector2> add)
+	{
+		int x = g.GetGX(), y = g.GetGY();
+		float score = 0;
+		for (int i = 0; i < 24; i++) {
+			while (Solid(x, y, add)) y++;
+			while (y > 1 && !Solid(x, y - 1, add)) y--;
+			if (i > 0) score += 10;
+			if (i <= 4 && GunUtils.I.guns.Any(d => d.isEnemy && d.charType == CHAR_TYPE.DRONE && Math.Abs(x - d.GetGX()) <= 1 && Math.Abs(y - d.GetGY()) <= 1)) score -= 400;
+			if (!Solid(x + 1, y, add)) x++;
+			else if (!Solid(x + 1, y + 1, add) && !Solid(x, y + 1, add)) { x++; y++; }
+			else break;
+		}
+		return score;
+	}
+
+	// tries each turn and column of the view; an item goes onto the gun
+	static void Place(DropBlock block, Gun player)
+	{
+		float best = float.MinValue;
+		int[][] bestShape = null;
+		int bestX = 0;
+		for (int r = 0; r < 4; r++, BlockField.BF.RotateRight()) {
+			for (int x = BlockField.GetGridX(); x < BlockField.GetGridX() + BlockField.GRID_WIDTH; x++) {
+				HashSet<Vector2> cells = new HashSet<Vector2>();
+				for (int i = 0; i < block.GetShapeWidth(); i++) for (int j = 0; j < block.GetShapeHeight(); j++) if (block.IsShape(i, j)) cells.Add(new Vector2(x + i, block.GetGY() + j));
+				if (cells.Any(c => c.x >= BlockField.GetGridX() + BlockField.GRID_WIDTH || !BlockField.IsPassable((int)c.x, (int)c.y))) continue;
+				while (cells.All(c => c.y > 2 && BlockField.IsPassable((int)c.x, (int)c.y - 1))) cells = new HashSet<Vector2>(cells.Select(c => c - new Vector2(0, 1)));
+				float s = block.isItem ? -Math.Abs(x - player.GetGX()) : Walk(player, cells) - cells.Max(c => c.y) * 0.5f - Math.Abs(x - player.GetGX() - 3) * 0.2f;
+				if (s > best) { best = s; bestShape = block.shape; bestX = x; }
+			}
+		}
+		for (int r = 0; r < 4 && !block.shape.Zip(bestShape, Enumerable.SequenceEqual).All(b => b); r++) BlockField.BF.RotateRight();
+		while (block.GetGX() > bestX) BlockField.BF.MoveLeft();
+		while (block.GetGX() < bestX) BlockField.BF.MoveRight();
+		while (BlockField.currentBlock == block) BlockField.BF.MoveDown();
+	}
+
+	// sets the angle whose trajectory ends nearest a foe; true when it hits one or an item
+	static bool Aim(Gun g)
+	{
+		List<Gun> foes = GunUtils.I.guns.FindAll(e => e.isEnemy && e.GetGX() >= BlockField.GetGridX() && (e.charType != CHAR_TYPE.GUNDIAN || GameManager.I.state == GAME_STATE.BOSS));
+		float best = float.MaxValue;
+		int bestAngle = g.GetAngleID();
+		for (int a = 1; a < GunUtils.I.gunAngles.Length; a++) {
+			g.SetAngle(a);
+			Vector2 t = g.DrawTrajectory();
+			float cost = t == Vector2.zero ? 1e6f : foes.Count > 0 ? foes.Min(e => Math.Abs(e.GetGX() - t.x) + Math.Abs(e.GetGY() - t.y)) : -t.x;
+			if (Math.Abs(t.x - g.GetGX()) <= 1 && Math.Abs(t.y - g.GetGY()) <= 1) cost += 1e5f;
+			if (cost < best) { best = cost; bestAngle = a; }
+		}
+		g.SetAngle(bestAngle);
+		Vector2 hit = g.DrawTrajectory();
+		return best == 0 || Item.PickItemAt((int)hit.x, (int)hit.y) != null;
 	}
 }
