@@ -1254,6 +1254,7 @@ public class GrassLand : CoreScript {
         if (GameManager.I.restarted) {
             GameManager.I.restarted = false;
             InputGame.I.action2Locked = false;
+            ItemBar.safeIsLocked = false;
             computer = BoardComputer.Create();
             player.g.b.SetPos(36, 7);
             CamFlight(camCheckpoints[2], 0.0f);
