@@ -174,9 +174,14 @@ public class PlayTests
 			while (y > 1 && !Solid(x, y - 1, add)) y--;
 			if (i > 0) score += 10;
 			if (i <= 4 && GunUtils.I.guns.Any(d => d.isEnemy && d.charType == CHAR_TYPE.DRONE && Math.Abs(x - d.GetGX()) <= 1 && Math.Abs(y - d.GetGY()) <= 1)) score -= 400;
-			if (!Solid(x + 1, y, add)) x++;
-			else if (!Solid(x + 1, y + 1, add) && !Solid(x, y + 1, add)) { x++; y++; }
-			else break;
+			if (!Solid(x + 1, y, add)) {
+				x++;
+			} else if (!Solid(x + 1, y + 1, add) && !Solid(x, y + 1, add)) {
+				x++;
+				y++;
+			} else {
+				break;
+			}
 		}
 		return score;
 	}
@@ -190,11 +195,21 @@ public class PlayTests
 		for (int r = 0; r < 4; r++, BlockField.BF.RotateRight()) {
 			for (int x = BlockField.GetGridX(); x < BlockField.GetGridX() + BlockField.GRID_WIDTH; x++) {
 				HashSet<Vector2> cells = new HashSet<Vector2>();
-				for (int i = 0; i < block.GetShapeWidth(); i++) for (int j = 0; j < block.GetShapeHeight(); j++) if (block.IsShape(i, j)) cells.Add(new Vector2(x + i, block.GetGY() + j));
+				for (int i = 0; i < block.GetShapeWidth(); i++) {
+					for (int j = 0; j < block.GetShapeHeight(); j++) {
+						if (block.IsShape(i, j)) {
+							cells.Add(new Vector2(x + i, block.GetGY() + j));
+						}
+					}
+				}
 				if (cells.Any(c => c.x >= BlockField.GetGridX() + BlockField.GRID_WIDTH || !BlockField.IsPassable((int)c.x, (int)c.y))) continue;
 				while (cells.All(c => c.y > 2 && BlockField.IsPassable((int)c.x, (int)c.y - 1))) cells = new HashSet<Vector2>(cells.Select(c => c - new Vector2(0, 1)));
 				float s = block.isItem ? -Math.Abs(x - player.GetGX()) : Walk(player, cells) - cells.Max(c => c.y) * 0.5f - Math.Abs(x - player.GetGX() - 3) * 0.2f;
-				if (s > best) { best = s; bestShape = block.shape; bestX = x; }
+				if (s > best) {
+					best = s;
+					bestShape = block.shape;
+					bestX = x;
+				}
 			}
 		}
 		for (int r = 0; r < 4 && !block.shape.Zip(bestShape, Enumerable.SequenceEqual).All(b => b); r++) BlockField.BF.RotateRight();
@@ -214,7 +229,10 @@ public class PlayTests
 			Vector2 t = g.DrawTrajectory();
 			float cost = t == Vector2.zero ? 1e6f : foes.Count > 0 ? foes.Min(e => Math.Abs(e.GetGX() - t.x) + Math.Abs(e.GetGY() - t.y)) : -t.x;
 			if (Math.Abs(t.x - g.GetGX()) <= 1 && Math.Abs(t.y - g.GetGY()) <= 1) cost += 1e5f;
-			if (cost < best) { best = cost; bestAngle = a; }
+			if (cost < best) {
+				best = cost;
+				bestAngle = a;
+			}
 		}
 		g.SetAngle(bestAngle);
 		Vector2 hit = g.DrawTrajectory();
