@@ -37,6 +37,10 @@ static class Play {
 		Program.Run(seconds);
 	}
 
+	public static bool SameShape(int[][] a, int[][] b) {
+		return a.Length == b.Length && a.Zip(b, (x, y) => x.SequenceEqual(y)).All(s => s);
+	}
+
 	public static void Key(string key) {
 		Engine.Press(key);
 		Run(FRAME);
@@ -212,7 +216,9 @@ public class PlayTests
 				}
 			}
 		}
-		for (int r = 0; r < 4 && !block.shape.Zip(bestShape, Enumerable.SequenceEqual).All(b => b); r++) BlockField.BF.RotateRight();
+		for (int r = 0; r < 4 && !Play.SameShape(block.shape, bestShape); r++) {
+			BlockField.BF.RotateRight();
+		}
 		while (block.GetGX() > bestX) BlockField.BF.MoveLeft();
 		while (block.GetGX() < bestX) BlockField.BF.MoveRight();
 		while (BlockField.currentBlock == block) BlockField.BF.MoveDown();
@@ -294,7 +300,7 @@ public class SpaceShipPlayTests
 	// holds Action until it lands
 	static void Place(DropBlock block) {
 		DropBlock ghost = BlockField.BF.GetComponentsInChildren<DropBlock>().FirstOrDefault(d => d != block && !d.isGhost);
-		for (int turn = 0; ghost != null && turn < 4 && !Same(block.shape, ghost.shape); turn++) {
+		for (int turn = 0; ghost != null && turn < 4 && !Play.SameShape(block.shape, ghost.shape); turn++) {
 			Play.Key("up");
 		}
 		for (int step = 0; step < 40 && block.GetGX() != (int)BlockField.BF.desiredPos.x; step++) {
@@ -312,10 +318,6 @@ public class SpaceShipPlayTests
 		}
 		Engine.Release("space");
 		Play.Run(Play.FRAME);
-	}
-
-	static bool Same(int[][] a, int[][] b) {
-		return a.Length == b.Length && a.Zip(b, (x, y) => x.SequenceEqual(y)).All(s => s);
 	}
 
 	// sweeps the angles, then fires at one whose arc ends on an item or the TNT, the next one on
