@@ -246,9 +246,9 @@ public class PlayTests
 	}
 }
 
-// Plays the SpaceShip level from the title as a player would: Action confirms the bubbles, each block the tutorial asks for is turned like its blinking ghost and dropped
-// on the spot it marks, and each shot goes at the first angle whose drawn arc ends on an item or
-// the TNT.
+// Plays the SpaceShip level from the title as a player would: Action confirms the bubbles, each
+// block the tutorial asks for is turned like its blinking ghost and dropped on the spot it marks,
+// and each shot goes at the first angle whose drawn arc ends on an item or the TNT.
 [Collection("Engine")]
 public class SpaceShipPlayTests
 {
