@@ -544,7 +544,8 @@ public class BlockField : MonoBehaviour
 
 	/// <summary>
 	/// The landed block joins the grid as field blocks with the variation and shade of its shape;
-	/// a dropped item is used by the gun it lands on, else it becomes an item.
+	/// a dropped item is used by the gun it lands on, else a plant grows there and any other item
+	/// becomes a map item.
 	/// </summary>
 	void SetBlock()
 	{
@@ -553,6 +554,8 @@ public class BlockField : MonoBehaviour
 			Gun gun = GunUtils.I.PickGunAt(db.GetGX(), db.GetGY());
 			if (gun != null) {
 				UseItem(gun, (ITEM)db.tileID);
+			} else if ((ITEM)db.tileID == ITEM.PLANT) {
+				Growgine.GrowPlant(db.GetGX(), db.GetGY());
 			} else {
 				Item.Create(db.tileID, db.GetGX(), db.GetGY(), gameObject, true);
 			}

@@ -86,6 +86,42 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void PlantItemGrowsAPlantFromItsCellAndTheTurnGoesOnWhenItHasGrown()
+	{
+		StringWriter log = StartGrassLand();
+		BlockField.BF.AddNewBlock(DropBlock.CreateItem((int)ITEM.PLANT, 1, 1));
+		for (int i = 0; i < 14; i++) {
+			BlockField.BF.MoveLeft();
+		}
+		for (int i = 0; i < 20 && BlockField.currentBlock != null; i++) {
+			BlockField.BF.UpdateLevel();
+		}
+		// the bar is empty, so the turn goes on to aiming
+		int growing = 0;
+		for (int i = 0; i < 10 * 60 && GameSim.I.mode != MODE.MODE_GUNS_AIMING; i++) {
+			Engine.Frame(Play.FRAME);
+			if (BlockField.I.objectsToWait.Exists(o => o.GetComponent<Growgine>() != null)) {
+				growing++;
+				Assert.NotEqual(MODE.MODE_GUNS_AIMING, GameSim.I.mode);
+			}
+		}
+
+		Assert.Equal(MODE.MODE_GUNS_AIMING, GameSim.I.mode);
+		Assert.True(growing > 0);
+		Assert.Equal(9, BlockField.GetCell(26, 7).tileID);
+		Assert.Null(Item.PickItemAt(26, 7));
+		int cells = 0;
+		for (int x = 22; x < 58; x++) {
+			for (int y = 0; y < 23; y++) {
+				cells += BlockField.GetCell(x, y).tileID == 9 ? 1 : 0;
+			}
+		}
+		// the landing cell and up to 12 grown from it
+		Assert.InRange(cells, 2, 13);
+		Assert.DoesNotContain("exception", log.ToString());
+	}
+
+	[Fact]
 	public void EscapePausesAndResumesAndWorldMapLeavesTheLevel()
 	{
 		StringWriter log = StartGrassLand();
