@@ -227,7 +227,7 @@ public class Block : MonoBehaviour {
 				{
 					// CHECK IF THE LAVA/WATER IS ON THE SURFACE OF THE MAP
 					// if yes change graphics
-					Cell cell_above = BlockLevel.GetCell( this.gx, this.gy-1 );
+					Cell cell_above = BlockLevel.GetCell( this.gx, this.gy+1 );
 					if( cell_above.type==BLOCK_TYPE.LIQUID && cell_above.tileID == 74){
 
 						cell_above.tileID = 73; //becomes surface

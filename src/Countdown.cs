@@ -21,6 +21,7 @@ public class Countdown : MonoBehaviour {
 	public void Show () {
 		time = START_TIME;
 		textfield.text = time.ToString();
+		SetAlpha(1.0f);
 		// Started by name so that Hide can stop it with StopCoroutine("UpdateTime").
 		StartCoroutine("UpdateTime");
 	}
@@ -54,7 +55,6 @@ public class Countdown : MonoBehaviour {
 		active = true;
 		while (true) {
 			if (--time >= 0) {
-				time++;
 				textfield.text = time.ToString();
 			} else {
 				Hide();

@@ -8,20 +8,18 @@ using UnityEngine;
 
 public class Growgine : MonoBehaviour
 {
-    public static Vector3 plantInfo;
+    public Vector3 plantInfo;
 
     public static void GrowPlant(int gx, int gy)
     {        
         // Total plant length is 9 to 12 cells, because the integer Random.Range excludes its upper
         // bound.
-        plantInfo.z = UnityEngine.Random.Range(9, 13);
+        int length = UnityEngine.Random.Range(9, 13);
 
-        // The position is written after the first cell is placed; the coroutine then continues
-        // growth from this cell.
+        // Each plant keeps its own position and length; the coroutine continues growth from this
+        // cell.
         var block = GrowNextPlant(gx, gy);
-        plantInfo.x = gx;
-        plantInfo.y = gy;
-        block.gameObject.AddComponent<Growgine>();
+        block.gameObject.AddComponent<Growgine>().plantInfo = new Vector3(gx, gy, length);
     }
 
     public static Block GrowNextPlant(int gx, int gy)

@@ -106,11 +106,11 @@ public class Smoke : MonoBehaviour
 		
 		if(a <= 0)
 		{
-			// A looping puff spawns two new looping puffs at itself when it fades, so the count
-			// doubles each cycle.
+			// A looping puff spawns a new looping puff at its target when it fades, so the count
+			// stays the same.
 			if (loop)
 			{
-				Smoke.CreateLoop(gameObject, 2);
+				Smoke.CreateLoop(target, 1, size);
 			}
 			Destroy(gameObject);
 		}

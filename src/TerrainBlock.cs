@@ -477,8 +477,8 @@ public class TerrainBlock : MonoBehaviour
 
 	public bool IsOnTop()
 	{
-		// This is always true for any gy >= 0, so the row above is indexed without a bounds check.
-		if (b.gy + 1 > 0)
+		// The top row has no row above on the grid, so it gets no topping, as IsOnBottom does below.
+		if (BlockField.IsInRangeY(b.gy + 1))
 		{
 			bool allowed = false;
 			var type = BlockLevel.grid[b.gx, b.gy + 1].type;

@@ -21,6 +21,7 @@ public class VertHandler : MonoBehaviour
         // asset.
         this.mesh = base.GetComponent<MeshFilter>().mesh;
         this.verts = this.mesh.vertices;
+        this.handles = new GameObject[this.verts.Length];
         Vector3[] array = this.verts;
         for (int i = 0; i < array.Length; i++)
         {
@@ -32,28 +33,28 @@ public class VertHandler : MonoBehaviour
             // coordinates.
             gameObject.transform.parent = base.transform;
             gameObject.tag = "handle";
+            this.handles[i] = gameObject;
             print(this.vertPos);
         }
     }
 
     private void OnDisable()
     {
-        GameObject[] array = GameObject.FindGameObjectsWithTag("handle");
+        GameObject[] array = this.handles;
         GameObject[] array2 = array;
         for (int i = 0; i < array2.Length; i++)
         {
             GameObject obj2 = array2[i];
-            // DestroyImmediate is required in edit mode. This removes every "handle" in the scene.
+            // DestroyImmediate is required in edit mode. This removes this object's handles.
             UnityEngine.Object.DestroyImmediate(obj2);
         }
     }
 
     private void Update()
     {
-        this.handles = GameObject.FindGameObjectsWithTag("handle");
         for (int i = 0; i < this.verts.Length; i++)
         {
-            // Handles are matched to vertices by search order, across the whole scene.
+            // Each vertex follows the handle made for it.
             this.verts[i] = this.handles[i].transform.localPosition;
         }
         this.mesh.vertices = this.verts;

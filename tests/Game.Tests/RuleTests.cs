@@ -8,7 +8,7 @@ public class RuleTests
 {
 	// GrassLand as the game opens it (view from column 22, ground up to row 6), without the level's script;
 	// the player stands where the intro leaves it, in the view (a player left of it is lost)
-	static StringWriter StartGrassLand()
+	internal static StringWriter StartGrassLand()
 	{
 		StringWriter log = Play.Start("GameScene");
 		Object.DestroyImmediate(BlockLevel.BL.GetComponent<GrassLand>());
@@ -17,12 +17,12 @@ public class RuleTests
 	}
 
 	// a field block as a landed block leaves it
-	static Block Put(BLOCK_TYPE type, int gx, int gy)
+	internal static Block Put(BLOCK_TYPE type, int gx, int gy, int tileID = 65)
 	{
-		Block b = TerrainBlock.Create(type, 65, gx, gy, BlockField.BF.gameObject);
+		Block b = TerrainBlock.Create(type, tileID, gx, gy, BlockField.BF.gameObject);
 		Cell cell = BlockField.GetCell(gx, gy);
 		cell.type = type;
-		cell.tileID = 65;
+		cell.tileID = tileID;
 		cell.block = b.gameObject;
 		return b;
 	}
