@@ -152,6 +152,7 @@ public class BoardComputer : MonoBehaviour {
 	
 	public void FlyByX(int gx, float timeMulti = 1) {
 		hasFlightFinished = false;
+		isBreathing = false;
 		// Moving 6 cells with timeMulti 0.5 gives 6 / 4 * 0.5 = 0.75 s.
 		float t = Mathf.Abs(gx) / flySpeedDiv * timeMulti;
 		// Stops running tweens, breathing included, so they don't fight this move.

@@ -61,7 +61,7 @@ public class CleanBot : MonoBehaviour {
 			if(g.dir == 1) {
 				g.MoveRight();
 			} else {
-				g.MoveRight();
+				g.MoveLeft();
 			}
 		} else {
 			StopAniDive();
@@ -80,9 +80,14 @@ public class CleanBot : MonoBehaviour {
 	}
 	
 	public void PlayWatchAni() {
-		// Moves the face 0.3 toward the driving direction over 1 s, then sends "OnAniComplete" to
-		// this object.
-		iTween.MoveBy(faceGO, iTween.Hash("x", .3f * g.dir, "time", 1, "easetype", "linear", "oncomplete", "OnAniComplete", "oncompletetarget", gameObject));
+		// Moves the face 0.3 toward the driving direction over 1 s, then calls OnAniComplete.
+		iTween.MoveBy(faceGO, iTween.Hash("x", .3f * g.dir, "time", 1, "easetype", "linear", "oncomplete", "FinishWatchAni", "oncompletetarget", gameObject));
+	}
+	
+	void FinishWatchAni() {
+		if(OnAniComplete != null) {
+			OnAniComplete();
+		}
 	}
 	
 	// Use this for initialization

@@ -625,11 +625,11 @@ public class Drone : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Stops tweens on main and puts the body at local y 0 before the danger tilt.
+	/// Stops tweens on the body and puts it at local y 0 before the danger tilt.
 	/// </summary>
 	private void SetBodyStartPos()
 	{
-		iTween.Stop(main);
+		iTween.Stop(bodyGO);
 		Vector3 vp = bodyGO.transform.localPosition;
 		vp.y = 0;
 		bodyGO.transform.localPosition = vp;

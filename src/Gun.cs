@@ -125,8 +125,8 @@ public class Gun : MonoBehaviour
 		
 		// Roles come from substrings of the label: "Player" anywhere makes a player unit, "Crew"
 		// anywhere makes an NPC.
-		isPlayer = ! (label.IndexOf("Player") == -1);
-		isNPC =  ! (label.IndexOf("Crew") == -1);
+		isPlayer = label != null && ! (label.IndexOf("Player") == -1);
+		isNPC =  label != null && ! (label.IndexOf("Crew") == -1);
 		
 		bulletVel = BULLET_VEL;
 
@@ -169,6 +169,7 @@ public class Gun : MonoBehaviour
 	{
 		b.SetLeft();
 		AniMove();
+		DrawTrajectory(false);
 	}
 	
 	public void FlyLeft()
@@ -197,7 +198,7 @@ public class Gun : MonoBehaviour
 	
 	public void FlyDown()
 	{
-		b.SetRight();
+		b.SetDown();
 		dir = 0;
 		dirY = -1;
 		AniFly();
@@ -534,8 +535,8 @@ public class Gun : MonoBehaviour
 	// Set hp value.
 	public void SetHP(int hp)
 	{
-		hpStart = this.hp = hp;
 		hp = Mathf.Min(hp, HP_MAX);
+		hpStart = this.hp = hp;
 	}
 	
 	// Return hp value.
@@ -571,8 +572,8 @@ public class Gun : MonoBehaviour
 	// Set power value.
 	public void SetPower(int power)
 	{
-		this.power = power;
 		power = Mathf.Min(power, POWER_MAX);
+		this.power = power;
 	}
 	
 	// Get power value.
@@ -820,10 +821,10 @@ public class Gun : MonoBehaviour
 	public void StopIncompatibleUpgrade()
 	{
 		// Removes only the first Incompatible icon found among the children.
-		GameObject incompObj = GetComponentInChildren<Incompatible>().gameObject;
+		Incompatible incompObj = GetComponentInChildren<Incompatible>();
 		if (incompObj != null)
 		{
-			Destroy(incompObj);
+			Destroy(incompObj.gameObject);
 		}
 	}
 	

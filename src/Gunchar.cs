@@ -144,12 +144,12 @@ public class Gunchar : MonoBehaviour
 		}
         // Any label containing "Player" overrides the earlier choice; labels matching none of
         // these leave the sound null and speech stays silent.
-        if (g.label.IndexOf("Captain") != -1)
+        if (g.label != null && g.label.IndexOf("Captain") != -1)
             speechBubbleSfx = "SpeechBubble2";
-        else if (g.label.IndexOf("Commander") != -1)
+        else if (g.label != null && g.label.IndexOf("Commander") != -1)
             speechBubbleSfx = "SpeechBubble1";
         
-        if (g.label.IndexOf("Player") != -1)
+        if (g.label != null && g.label.IndexOf("Player") != -1)
             speechBubbleSfx = "SpeechBubble2";
 
 			
@@ -303,7 +303,14 @@ public class Gunchar : MonoBehaviour
 
 			if( BlockField.IsGunPassable( GetGX(), GetGY(), g.dir ) )
 			{
-				g.MoveRight();
+				if( g.dir == 1 )
+				{
+					g.MoveRight();
+				}
+				else
+				{
+					g.MoveLeft();
+				}
 				g.stuckCnt = 0;
 			}
 			else

@@ -284,9 +284,8 @@ public class Gundian:MonoBehaviour
 				SoundManager.SM.PlaySound(SOUND_ID.ChangeAngle,SOUND_ID.ChangeAngle_vol);
 				} else {
 				int yDelta=0;
-				// A higher player more than 6 away shifts the x test by the height gap. The
-				// distance check compares the target y with the player x.
-				if (targetGun.GetGY()>currentTarget.y&&Mathf.Abs(currentTarget.y-targetGun.GetGX())>6) {
+				// A higher player more than 6 away shifts the x test by the height gap.
+				if (targetGun.GetGY()>currentTarget.y&&Mathf.Abs(currentTarget.x-targetGun.GetGX())>6) {
 					yDelta=targetGun.GetGY()-(int)currentTarget.y;
 				}
 				if ((targetGun.GetGX()-yDelta)<=currentTarget.x) {

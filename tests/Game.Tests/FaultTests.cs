@@ -102,3 +102,70 @@ public class FieldFaultTests
 		Assert.DoesNotContain("exception", log.ToString());
 	}
 }
+
+[Collection("Engine")]
+public class UnitFaultTests
+{
+	[Fact]
+	public void UnitsMoveTheWayTheyFace()
+	{
+		StringWriter log = RuleTests.StartGrassLand();
+		Gun player = GunUtils.I.FindByLabel("Player");
+		// a gun facing left walks left
+		player.dir = -1;
+		player.GetComponent<Gunchar>().TryMoving(false);
+		Assert.Equal(32, player.GetGX());
+		Play.Run(1);
+
+		// flying down goes down
+		player.FlyDown();
+		Assert.Equal(new Vector2(32, 6), new Vector2(player.GetGX(), player.GetGY()));
+
+		// a clean bot facing left drives on to the left
+		Gun bot = GunUtils.I.Create(CHAR_TYPE.CLEANBOT, 40, 7, BlockField.BF.gameObject);
+		Play.Run(0.1f);
+		bot.dir = -1;
+		bot.steps = 3;
+		bot.GetComponent<CleanBot>().DriveFinish();
+		Assert.Equal(39, bot.GetGX());
+		Assert.DoesNotContain("exception", log.ToString());
+	}
+
+	[Fact]
+	public void GundianLowersItsAimUntilTheShotReachesAHigherPlayer()
+	{
+		StringWriter log = RuleTests.StartGrassLand();
+		// the player on a pillar at 45, the Gundian five cells to its right aiming past it
+		for (int y = 7; y < 10; y++) {
+			RuleTests.Put(BLOCK_TYPE.STANDARD, 45, y);
+		}
+		GunUtils.I.FindByLabel("Player").b.SetPos(45, 10);
+		Gun gundian = GunUtils.I.Create(CHAR_TYPE.GUNDIAN, 50, 7, BlockField.BF.gameObject);
+		Play.Run(0.5f);
+		gundian.isEnemy = true;
+		gundian.dir = -1;
+		gundian.active = true;
+		Trajectory.locked = false;
+		GunUtils.I.lockTrajectories = false;
+		gundian.SetAngle(14);
+
+		gundian.GetComponent<Gundian>().AdjustAim();
+		Play.Run(3);
+
+		Assert.Equal(new Vector2(45, 10), gundian.GetComponent<Gundian>().currentTarget);
+		Assert.DoesNotContain("exception", log.ToString());
+	}
+
+	[Fact]
+	public void UnitWithoutALabelStartsAsAPlainUnit()
+	{
+		StringWriter log = RuleTests.StartGrassLand();
+		Gun gun = GunUtils.I.Create(CHAR_TYPE.GUNCHAR, 30, 7, BlockField.BF.gameObject);
+		gun.dataObj.label = null;
+
+		Play.Run(0.5f);
+
+		Assert.False(gun.isPlayer);
+		Assert.DoesNotContain("exception", log.ToString());
+	}
+}
