@@ -215,7 +215,7 @@ public class GuiSpeechBubble : MonoBehaviour {
                 Rect rect = bubbleText.GetScreenRect();
                 // On overflow the word and its leading space are cut and the word moves to a new
                 // line; a word on an empty line still stays too wide.
-                if (rect.width > maxScreenWidth) {
+                if (rect.width > maxScreenWidth && tempLine.Length > word.Length) {
                     int adj = isTag ? 0 : 1;
                     tempLine = tempLine.Substring(0, tempLine.Length - (word.Length + adj));
                     wrappedText = wrappedText.Substring(0, wrappedText.Length - (word.Length + adj));
@@ -283,7 +283,7 @@ public class GuiSpeechBubble : MonoBehaviour {
         GUIText guiText = bubbleTextGos[i].GetComponent<GUIText>();
         
         Regex rgxCustomTags = new Regex(@"\[[^\]]+\]");
-        String up = rgxCustomTags.Replace(paragraphs[i], string.Empty);
+        String up = rgxCustomTags.Replace(paragraphs[i].Replace(BR_TAG, "\n"), string.Empty);
         
         // need space in place to account for size of button
         if (confirmRequired && lastLine) {
@@ -305,7 +305,7 @@ public class GuiSpeechBubble : MonoBehaviour {
 
         if (worldBubbleWidth > desiredWidth && tryToWrap) {
             paragraphs[i] = WrapText(bubbleTextGos[i], paragraphs[i], desiredWidth * worldPixelWidthScale);
-            r = _PackageText(i, false, lastLine);
+            return _PackageText(i, false, lastLine);
         }
         else if (!pack) {
             r = new Rect(0f, 0f, desiredWidth, lowright.y - topleft.y);
@@ -314,8 +314,8 @@ public class GuiSpeechBubble : MonoBehaviour {
             r = new Rect(0f, 0f, lowright.x - topleft.x, lowright.y - topleft.y);
         }
         
-        if (!animateText && confirmRequired) {
-            guiText.text = up.Substring(0, up.Length - "XX".Length);
+        if (!animateText && confirmRequired && lastLine) {
+            guiText.text = up.Substring(0, up.Length - " XX".Length);
         }
         
         return r;
@@ -456,6 +456,7 @@ public class GuiSpeechBubble : MonoBehaviour {
         m.normals = normals;
         m.triangles = tris;
 
+        Destroy(mf.mesh);
         mf.mesh = m;
 
         textAnchor = new Vector3(ox-hx+paddingX, hy+sy-paddingY, 0f);
@@ -566,6 +567,12 @@ public class GuiSpeechBubble : MonoBehaviour {
                 // The pause tag adds no text; the wait happens at the top of the next step.
                 currentTextDisplayIdx = _CalcNextCurrentTextDisplayIdx(currentTextDisplayIdx, txt);
             }
+            else if (txt.StartsWith(BR_TAG)) {
+                // A line break that WrapText did not already turn into one.
+                appendText = false;
+                currentTextDisplayIdx = _CalcNextCurrentTextDisplayIdx(currentTextDisplayIdx, txt);
+                guiText.text += "\n";
+            }
             else if (txt.StartsWith(B_TAG)) {
                 // These tags toggle, so the same tag both opens and closes a span.
                 rtBold = !rtBold;
@@ -612,7 +619,7 @@ public class GuiSpeechBubble : MonoBehaviour {
                 if (rtBold) {
                     guiText.text += "</b>";
                 }
-                else if (rtHighlight) {
+                if (rtHighlight) {
                     guiText.text += "</color>";
                 }
             }

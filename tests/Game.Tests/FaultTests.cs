@@ -169,3 +169,52 @@ public class UnitFaultTests
 		Assert.DoesNotContain("exception", log.ToString());
 	}
 }
+
+[Collection("Engine")]
+public class BubbleFaultTests
+{
+	static T Field<T>(GuiSpeechBubble bubble, string name)
+	{
+		return (T)typeof(GuiSpeechBubble).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bubble);
+	}
+
+	// the text of each paragraph's GUIText
+	static string[] Texts(GuiSpeechBubble bubble)
+	{
+		return Field<GameObject[]>(bubble, "bubbleTextGos").Select(g => g.GetComponent<GUIText>().text).ToArray();
+	}
+
+	[Fact]
+	public void UntypedTextKeepsEveryParagraphWholeAndWrapsTheWideOne()
+	{
+		StringWriter log = RuleTests.StartGrassLand();
+		GuiSpeechBubble bubble = GameObject.Find("SpeechBubble1").GetComponent<GuiSpeechBubble>();
+		bubble.animateText = false;
+		bubble.desiredWidth = 30;
+
+		// the last paragraph is wrapped, and its first word alone is wider than the bubble
+		ScriptUtils.PrepareBubble(bubble.gameObject, "One.[P]Supercalifragilistic is a word");
+		Play.Run(0.1f);
+
+		Assert.Equal(new string[] { "One.", "Supercalifragilistic\nis\na\nword" }, Texts(bubble));
+		Assert.DoesNotContain("exception", log.ToString());
+	}
+
+	[Fact]
+	public void TypedTextBreaksTheLineAtALineBreakTag()
+	{
+		StringWriter log = RuleTests.StartGrassLand();
+		GuiSpeechBubble bubble = GameObject.Find("SpeechBubble1").GetComponent<GuiSpeechBubble>();
+
+		ScriptUtils.PrepareBubble(bubble.gameObject, "Up[BR]down");
+		Play.Run(1);
+
+		Assert.Equal("Up\ndown", Texts(bubble)[0]);
+		// and the bubble is two lines high
+		float height = Field<Rect[]>(bubble, "bubbleRects")[0].height;
+		ScriptUtils.PrepareBubble(bubble.gameObject, "Up down");
+		Play.Run(Play.FRAME);
+		Assert.Equal(height, 2 * Field<Rect[]>(bubble, "bubbleRects")[0].height, 3);
+		Assert.DoesNotContain("exception", log.ToString());
+	}
+}
