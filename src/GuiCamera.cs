@@ -27,6 +27,8 @@ public class GuiCamera : MonoBehaviour {
 		// set our depth to be one higher so it gets drawn on top of the game camera 
 		Camera guiCam = obj.camera;
 		guiCam.depth = camera.depth + 1;
+		// it clears only depth, so the game view drawn before stays under the GUI
+		guiCam.clearFlags = CameraClearFlags.Depth;
 	
 		// set our culling mask to only include our GuiLayer...
 		// this makes our camera 100% invisible to everything but our GUI elements

@@ -93,7 +93,7 @@ public class InputGame : InputManager
 					actionReleased = false;
 				}
 
-				if (Input.GetButtonUp("Action"))
+				if (!InputManager.I.GetInput(INPUT.Action))
 				{
 					actionReleased = true;
 				}

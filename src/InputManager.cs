@@ -49,27 +49,27 @@ public class InputManager : MonoBehaviour {
 		axisX = Input.GetAxisRaw ("Horizontal");
 		axisY = Input.GetAxisRaw ("Vertical");
 		
-		// Each counter counts consecutive frames the axis has been held past the threshold and
-		// drops to 0 on release, so 1 means the first frame of a press.
+		// Each counter counts consecutive frames the axis has been held past the threshold, is -1
+		// on the frame of release and 0 after it, so 1 means the first frame of a press.
 		if(axisX <= -treshold)
 			aXLeft ++;
 		else
-			aXLeft = 0;
+			aXLeft = aXLeft > 0 ? -1 : 0;
 		
 		if(axisX >= treshold)
 			aXRight ++;
 		else
-			aXRight = 0;
+			aXRight = aXRight > 0 ? -1 : 0;
 		
 		if(axisY <= -treshold)
 			aYUp ++;
 		else
-			aYUp = 0;
+			aYUp = aYUp > 0 ? -1 : 0;
 		
 		if(axisY >= treshold)
 			aYDown ++;
 		else
-			aYDown = 0;
+			aYDown = aYDown > 0 ? -1 : 0;
 			
 		UpdateHandler ();
 	}
@@ -92,9 +92,7 @@ public class InputManager : MonoBehaviour {
 	
 	public bool GetInputUp(INPUT input)
 	{
-		// Only the named button is checked here; GetGamepadUp is not consulted, so stick and
-		// joystick releases never report.
-		return Input.GetButtonUp(input.ToString());
+		return Input.GetButtonUp(input.ToString()) || GetGamepadUp(input);
 	}
 	
 	private bool GetGamepad(INPUT input)
@@ -155,15 +153,14 @@ public class InputManager : MonoBehaviour {
 		switch(input)
 		{
 			case INPUT.Left:
-				// Unlike the Down variant this is true every frame the axis is idle, not just on
-				// release.
-				return aXLeft < 1;
+				// Like the Down variant this is true on one frame only, the frame of release.
+				return aXLeft < 0;
 			case INPUT.Right:
-				return aXRight < 1;
+				return aXRight < 0;
 			case INPUT.Up:
-				return aYUp < 1;
+				return aYUp < 0;
 			case INPUT.Down:
-				return aYDown < 1;
+				return aYDown < 0;
 			case INPUT.Action:
 				return Input.GetKeyUp (KeyCode.JoystickButton0) || Input.GetKeyUp(KeyCode.JoystickButton1);
 			case INPUT.Action2:

@@ -100,7 +100,7 @@ public class Shake : MonoBehaviour
             }
             this.trans.localPosition = new Vector3(this.originalPos.x + this.shakingPos.x, this.originalPos.y + this.shakingPos.y, this.originalPos.z + this.shakingPos.z);
             this.shake -= this.shakeDecay;
-            if (this.shake < 0f || this.shake > this.shakeMax)
+            if (this.shake <= 0f || this.shake > this.shakeMax)
             {
                 this.shake = 0f;
                 // Restore before the callback so the callback sees the resting position.

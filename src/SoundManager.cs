@@ -310,10 +310,11 @@ public class SoundManager : MonoBehaviour {
 			{
 				source.clip = audioClip;
 				source.loop = loop;
-				// Only looping clips get the music volume; one-shot clips keep whatever volume the
-				// channel had before.
+				// Looping clips get the music volume, one-shot clips the sound volume.
 				if (loop) {
 					source.volume = volumeMusic;
+				} else {
+					source.volume = volumeSound;
 				}
 				source.Play();
 				return System.Array.IndexOf( channels, source );
@@ -323,14 +324,14 @@ public class SoundManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Matches by clip reference, so a channel that finished playing still counts because its clip
-	/// stays assigned.
+	/// Matches by clip reference among the playing channels; a channel that finished keeps its clip
+	/// but no longer counts.
 	/// </summary>
 	private AudioSource GetSource( AudioClip audioClip )
 	{
 		foreach( AudioSource source in this.channels )
 		{
-			if( source.clip == audioClip )
+			if( source.clip == audioClip && source.isPlaying )
 			{
 				return source;
 			}

@@ -16,7 +16,8 @@ public class SpaceshipTutDisplay : MonoBehaviour
     private int ANI_ROT_ID;
 
     /// <summary>
-    /// Uses the last instance to wake; labels without an animation just show their frame.
+    /// Uses the last display to wake, never the flicker object; labels without an animation just
+    /// show their frame.
     /// </summary>
     public static void Show(TUT_FRAME label)
     {
@@ -41,7 +42,10 @@ public class SpaceshipTutDisplay : MonoBehaviour
 
     void Awake()
     {
-        INSTANCE = this;
+        if (gameObject.name != "TutorialDisplayFlicker")
+        {
+            INSTANCE = this;
+        }
         spritemap = GetComponent<Spritemap>();
     }
 

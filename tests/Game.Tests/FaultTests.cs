@@ -218,3 +218,90 @@ public class BubbleFaultTests
 		Assert.DoesNotContain("exception", log.ToString());
 	}
 }
+
+[Collection("Engine")]
+public class EngineFaultTests
+{
+	[Fact]
+	public void GuiCameraKeepsTheGameViewUnderTheGui()
+	{
+		StringWriter log = Play.Start("GameScene");
+
+		Assert.Equal(CameraClearFlags.Depth, GameObject.Find("GUICam").camera.clearFlags);
+	}
+
+	[Fact]
+	public void JoystickButtonReleaseIsReported()
+	{
+		StringWriter log = Play.Start("GameScene");
+		Engine.Press("joystick button 0");
+		Engine.Frame(Play.FRAME);
+		Assert.True(InputManager.I.GetInput(INPUT.Action));
+		Engine.Release("joystick button 0");
+		Engine.Frame(Play.FRAME);
+
+		Assert.True(InputManager.I.GetInputUp(INPUT.Action));
+	}
+
+	[Fact]
+	public void SoundsAreHeardAfterAFadeAndStopEndsThePlayingOne()
+	{
+		StringWriter log = Play.Start("TitleMenu");
+		Play.Run(1);
+		AudioSource[] channels = SoundManager.SM.gameObject.GetComponents<AudioSource>();
+
+		// a faded channel plays the next one-shot at the sound volume
+		SoundManager.SM.PlaySound("Hum", true);
+		AudioSource hum = channels.First(c => c.isPlaying && c.clip.name.EndsWith("Hum"));
+		SoundManager.SM.StopSound("Hum");
+		Play.Run(1);
+		SoundManager.SM.PlaySound("Click");
+		Assert.Same(hum, channels.First(c => c.isPlaying && c.clip.name.EndsWith("Click")));
+		Assert.Equal(1f, hum.volume);
+
+		// the same clip once more as a one-shot, then looping: stopping it stops the loop
+		SoundManager.SM.PlaySound("Drill");
+		SoundManager.SM.PlaySound("Drill", true);
+		AudioSource drill = channels.Last(c => c.isPlaying && c.clip.name.EndsWith("Drill"));
+		Play.Run(Play.FRAME);
+		SoundManager.SM.StopSound("Drill");
+		Play.Run(1);
+		Assert.False(drill.isPlaying);
+		Assert.DoesNotContain("exception", log.ToString());
+	}
+
+	[Fact]
+	public void TutorialDisplayAnimatesBesideItsFlicker()
+	{
+		StringWriter log = Play.Start(null);
+		// the display stands in the ship, which only the SpaceShip level keeps
+		new GameObject("GameManager").AddComponent<GameManager>();
+		GameManager.I.currentMap = MAP_ID.SPACE_SHIP;
+		Engine.LoadScene("GameScene");
+		Play.Run(0.5f);
+		Prefabs.Sprite("TutorialDisplayFlicker").With(typeof(SpaceshipTutDisplay));
+		Play.Run(0.1f);
+
+		SpaceshipTutDisplay.Show(TUT_FRAME.SET);
+		Play.Run(1);
+
+		Assert.DoesNotContain("exception", log.ToString());
+	}
+
+	[Fact]
+	public void ShakeThatDecaysToZeroRestoresItsObjectAndEnds()
+	{
+		StringWriter log = Play.Start("GameScene");
+		GameObject go = new GameObject("Shaken");
+		go.transform.localPosition = new Vector3(3, 4, 0);
+		bool finished = false;
+		Shake.Create(go, 1f, 0.25f).onFinishCallback = () => finished = true;
+
+		Play.Run(1);
+
+		Assert.True(finished);
+		Assert.Equal(new Vector3(3, 4, 0), go.transform.localPosition);
+		Assert.Null(go.GetComponent<Shake>());
+		Assert.DoesNotContain("exception", log.ToString());
+	}
+}
