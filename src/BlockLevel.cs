@@ -527,7 +527,7 @@ public class BlockLevel : MonoBehaviour {
 			if (GameSim.I.movingDir.y == 1) {
 				posStart.y += 20;
 			}
-			Camera.main.transform.position = cameraPos;
+			Camera.main.transform.position = posStart;
 			StartCoroutine(ShowIntroFly(cameraPos));			
 		}
 	}

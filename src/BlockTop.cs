@@ -57,6 +57,7 @@ public class BlockTop : MonoBehaviour {
             
             Vector3 pos = transform.localPosition;
             pos.y -= 0.5f;
+            transform.localPosition = pos;
         }
         else {
             if (BlockDeco.DECO [(int)BlockLevel.decoType, 0] == 0)
@@ -73,7 +74,7 @@ public class BlockTop : MonoBehaviour {
                 _decoType = DECO_TYPE.CAVE;
 
             int frameNum = BlockDeco.DECO [(int)_decoType, 0] + 
-            Random.Range(0, COUNT-1) * BlockDeco.DECO_WIDTH ;
+            Random.Range(0, COUNT) * BlockDeco.DECO_WIDTH ;
             spritemap.SetFrameNum(frameNum);
             
             // if not flipped version of the block tile

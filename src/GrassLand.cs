@@ -1070,8 +1070,8 @@ public class GrassLand : CoreScript {
         captain.transform.parent = drone3.bodyGO.transform;
         captain.transform.localPosition = new Vector3(0, 0.7f, 0);
         captain.StartSitAni();
-        // An all-zero quaternion is used here as the reset for the tilt set in the intro.
-        captain.transform.rotation = new Quaternion(0, 0, 0, 0);
+        // Resets the tilt set in the intro.
+        captain.transform.rotation = Quaternion.identity;
         captain.main.transform.localPosition = new Vector3(0, 0, -0.0001f);
         captain.transform.localScale = new Vector3(1, 1, 1);
 

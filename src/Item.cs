@@ -52,7 +52,7 @@ public class Item : MonoBehaviour
                 ret = 17;
                 break;
             case 23:
-                ret = 3;
+                ret = 2;
                 break;
         }
         return ret;
@@ -172,7 +172,7 @@ public class Item : MonoBehaviour
         }
         else if (itemID >= 17)
         {
-            BLOCK_TYPE type = BlockLevel.GetTypeInfo(itemID).type;
+            BLOCK_TYPE type = BlockLevel.GetTypeInfo(GetItemToBlockID(itemID)).type;
             int[][] bField = BlockField.GetNextShape();
             ItemBar.INVENTAR.AddBlockWithAni(type, GetItemToBlockID(itemID), bField, go);
         }

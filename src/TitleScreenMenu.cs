@@ -131,9 +131,9 @@ public class TitleScreenMenu : AbstractMenu
 					MsgUtils.I.LoadLanguage(SaveGame.SG.GetSaveGame().language);
 					SoundManager.SM.MusicOn = SaveGame.SG.GetSaveGame().musicOn;
 					SoundManager.SM.SoundOn = SaveGame.SG.GetSaveGame().soundOn;
-					// Rebuilds the tables but does not redraw, so the display updates on the next
-					// navigation.
+					// Rebuilds the tables and redraws, as the language option does.
 					PrepareMenuData();
+					UpdateMenu();
 					break;
 				case MENU_OPTIONS_BACK:
 					ChangeMenu(MAIN_MENU);

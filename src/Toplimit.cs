@@ -51,9 +51,7 @@ public class Toplimit : MonoBehaviour {
 		float a = 1;
 		while (t <= 1.0f) {
 			t += Time.deltaTime / speed;
-			// Alpha drops by the running t, not linearly. At 60 fps it reaches zero after about 11
-			// frames.
-			a -= t;
+			a = 1 - t;
 			Block.Colorize(gameObject, new Color(1.0f, 1.0f, 1.0f, a));
 			yield return null;
 		}
