@@ -74,7 +74,7 @@ public class Bullet : MonoBehaviour {
                 }
             }
         
-            if ( block_left != null && nearest_dist < 1.8 ) {
+            if ( target != null && nearest_dist < 1.8 ) {
                 hitBlock = target;
             }
         }

@@ -77,6 +77,7 @@ public class Spritemap : MonoBehaviour
             this._frame = this._anim._frames[this._index];
             this._isPlaying = true;
             this.SetFrameNum(this._frame);
+            base.StopCoroutine("Draw");
             base.StartCoroutine("Draw");
         }
     }

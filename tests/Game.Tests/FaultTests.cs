@@ -26,6 +26,17 @@ public class FieldFaultTests
 	}
 
 	[Fact]
+	public void BulletHitsTheNearestBlockWhenTheLastCellLookedAtIsEmpty()
+	{
+		StringWriter log = RuleTests.StartGrassLand();
+		// the four cells around (30.5, 7.5) are 29-30 by 7-8; only 29,7 holds a block
+		Block block = RuleTests.Put(BLOCK_TYPE.STANDARD, 29, 7);
+
+		Assert.Same(block, Bullet.CheckCollisionFromPos(new Vector3(30.5f, 7.5f, 0), null));
+		Assert.DoesNotContain("exception", log.ToString());
+	}
+
+	[Fact]
 	public void TwoPlantsGrowingAtOnceBothLetTheFieldGoOn()
 	{
 		StringWriter log = RuleTests.StartGrassLand();

@@ -128,7 +128,7 @@ public class PlayTests
 	[Fact]
 	public void GrassLandFromTheSafeTutorialThroughTheBossToTheTitle()
 	{
-		UnityEngine.Random.seed = 1;
+		UnityEngine.Random.seed = 11;
 		StringWriter log = Play.Start("GameScene");
 		Engine.Press("tab");
 		DropBlock placed = null;
