@@ -236,7 +236,7 @@ public class EngineFaultTests
 	[Fact]
 	public void GuiCameraKeepsTheGameViewUnderTheGui()
 	{
-		StringWriter log = Play.Start("GameScene");
+		Play.Start("GameScene");
 
 		Assert.Equal(CameraClearFlags.Depth, GameObject.Find("GUICam").camera.clearFlags);
 	}
@@ -244,7 +244,7 @@ public class EngineFaultTests
 	[Fact]
 	public void JoystickButtonReleaseIsReported()
 	{
-		StringWriter log = Play.Start("GameScene");
+		Play.Start("GameScene");
 		Engine.Press("joystick button 0");
 		Engine.Frame(Play.FRAME);
 		Assert.True(InputManager.I.GetInput(INPUT.Action));
