@@ -20,13 +20,7 @@ public class DataTests
 	[MemberData(nameof(Levels))]
 	public void TilesAndMapLoadThroughBlockLevel(MAP_ID id)
 	{
-		StringWriter log = Play.Start(null);
-		// the kept game manager, with the map the world map would have chosen
-		new GameObject("GameManager").AddComponent<GameManager>();
-		GameManager.I.currentMap = id;
-		BlockLevel.grid = null;
-		GunUtils.I = null;
-		Engine.LoadScene("GameScene");
+		StringWriter log = Play.StartLevel(id);
 		Play.Run(0.5f);
 
 		XmlDocument map = new XmlDocument();

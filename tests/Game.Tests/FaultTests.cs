@@ -284,11 +284,8 @@ public class EngineFaultTests
 	[Fact]
 	public void TutorialDisplayAnimatesBesideItsFlicker()
 	{
-		StringWriter log = Play.Start(null);
 		// the display stands in the ship, which only the SpaceShip level keeps
-		new GameObject("GameManager").AddComponent<GameManager>();
-		GameManager.I.currentMap = MAP_ID.SPACE_SHIP;
-		Engine.LoadScene("GameScene");
+		StringWriter log = Play.StartLevel(MAP_ID.SPACE_SHIP);
 		Play.Run(0.5f);
 		Prefabs.Sprite("TutorialDisplayFlicker").With(typeof(SpaceshipTutDisplay));
 		Play.Run(0.1f);

@@ -33,6 +33,17 @@ static class Play {
 		return log;
 	}
 
+	// the game scene of a level as the world map opens it: the kept game manager holds the map
+	public static StringWriter StartLevel(MAP_ID id) {
+		StringWriter log = Start(null);
+		new GameObject("GameManager").AddComponent<GameManager>();
+		GameManager.I.currentMap = id;
+		BlockLevel.grid = null;
+		GunUtils.I = null;
+		Engine.LoadScene("GameScene");
+		return log;
+	}
+
 	public static void Run(float seconds) {
 		Program.Run(seconds);
 	}
