@@ -271,7 +271,7 @@ public class SpaceShip : CoreScript {
 				yield return new WaitForSeconds (2f);
 				// The marker is placed over the item at grid cell (37, 10) while the commander is
 				// "searching". It is removed once that bubble is confirmed.
-				m1 = (GameObject)Marker.Create (0, 1, Item.PickItemAt (37, 10));
+				m1 = Marker.Create (0, 1, Item.PickItemAt (37, 10));
 				
 				while (!ScriptUtils.BubbleFinished (speechBubble1)) {
 					yield return null;
@@ -361,7 +361,7 @@ public class SpaceShip : CoreScript {
 				yield return new WaitForSeconds (2f);
 				// The marker sits one row above the grid, over the centre column where the new
 				// block appears.
-				m1 = (GameObject)Marker.Create (BlockField.I.GetCenterPos(), BlockField.GetGridHeight() + 1);
+				m1 = Marker.Create (BlockField.I.GetCenterPos(), BlockField.GetGridHeight() + 1);
 				StartCoroutine ("BlinkBlock", BlockField.currentBlock.gameObject);
 				BoardComputer.I.LookAt(BoardComputer.EYEPOS.CENTER_TOP);
 				
@@ -403,7 +403,7 @@ public class SpaceShip : CoreScript {
 				ghostBlock = DropBlock.CreateBlock (BLOCK_TYPE.STANDARD, 140, ((int[][])BlockField.BLOCK_SHAPES[7].Clone()), 1, 1);
 				ghostBlock.SetPos (9, 8);
 				StartCoroutine ("Blink");
-				m1 = (GameObject)Marker.Create (9, 10);
+				m1 = Marker.Create (9, 10);
 				// During free play the bubbles must not wait for a confirm, or they would block
 				// the hint and fail messages.
 				speechBubble1.GetComponent<GuiSpeechBubble> ().confirmRequired = false;
@@ -466,7 +466,7 @@ public class SpaceShip : CoreScript {
 				ghostBlock.SetPos (17, 7);
 				StartCoroutine ("Blink");
 				InputGame.I.inputEnabled = true;
-				m1 = (GameObject)Marker.Create (18, 10);
+				m1 = Marker.Create (18, 10);
 
 				while (!ScriptUtils.BubbleFinished (speechBubbleComputer)) {
 					yield return null;
@@ -522,8 +522,8 @@ public class SpaceShip : CoreScript {
 				yield return new WaitForSeconds (0.5f);
 				// Markers are placed over the two items at (13, 9) and (14, 8) that the player
 				// must shoot.
-				m1 = (GameObject)Marker.Create (0, 1, Item.PickItemAt (13, 9));
-				m2 = (GameObject)Marker.Create (0, 1, Item.PickItemAt (14, 8));
+				m1 = Marker.Create (0, 1, Item.PickItemAt (13, 9));
+				m2 = Marker.Create (0, 1, Item.PickItemAt (14, 8));
 				
 				while (!ScriptUtils.BubbleFinished (speechBubbleComputer)) {
 					yield return null;
@@ -604,7 +604,7 @@ public class SpaceShip : CoreScript {
 				yield return new WaitForSeconds (1f);
 
 				// The marker sits two rows above the player, where the upgrade block should land.
-				m1 = (GameObject)Marker.Create (player.GetGX(), player.GetGY () + 2);
+				m1 = Marker.Create (player.GetGX(), player.GetGY () + 2);
 				BoardComputer.I.LookAt(BoardComputer.EYEPOS.CENTER);
 
 				while (!ScriptUtils.BubbleFinished (speechBubbleComputer)) {
@@ -704,7 +704,6 @@ public class SpaceShip : CoreScript {
 			
 			// The drone's scripted flight is a list of unit grid steps: up 3, right 2, down 1, a
 			// pause, up 1, then 11 steps left.
-			Drone d = drone;
 			List<Vector2> l = new List<Vector2>();
 			l.Add(new Vector2(0, 1));
 			l.Add(new Vector2(0, 1));
@@ -725,7 +724,7 @@ public class SpaceShip : CoreScript {
 			l.Add(new Vector2(-1, 0));
 			l.Add(new Vector2(-1, 0));
 			l.Add(new Vector2(-1, 0));
-			d.flyQueue = l;
+			drone.flyQueue = l;
 			drone.g.Activate(false);
 			yield return new WaitForSeconds (1f);
 			
@@ -914,11 +913,11 @@ public class SpaceShip : CoreScript {
 			
 			// The shape is cloned before rotating so the rotation works on a copy rather than on
 			// the BLOCK_SHAPES entry itself.
-			ghostBlock = DropBlock.CreateBlock (BLOCK_TYPE.STANDARD, 140, ((int[][])MathUtils.Rotate2DArray((int[][])BlockField.BLOCK_SHAPES[6].Clone())), 1, 1);
+			ghostBlock = DropBlock.CreateBlock (BLOCK_TYPE.STANDARD, 140, MathUtils.Rotate2DArray((int[][])BlockField.BLOCK_SHAPES[6].Clone()), 1, 1);
 			ghostBlock.SetPos (25, 6);
 
 			StartCoroutine ("Blink");
-			m1 = (GameObject)Marker.Create (25, 7);
+			m1 = Marker.Create (25, 7);
 			
 			while (!ScriptUtils.BubbleFinished (speechBubbleComputer)) {
 				yield return null;
@@ -1405,13 +1404,11 @@ public class SpaceShip : CoreScript {
 		}
 
 		public void MoveDownToEdge (GameObject go) {
-			string func = "MoveToHole";
-			iTween.MoveBy (go, iTween.Hash ("y", -1, "time", 0.11f, "easetype", "easeInQuad", "oncomplete", func, "oncompletetarget", gameObject, "oncompleteparams", go));
+			iTween.MoveBy (go, iTween.Hash ("y", -1, "time", 0.11f, "easetype", "easeInQuad", "oncomplete", "MoveToHole", "oncompletetarget", gameObject, "oncompleteparams", go));
 		}
 		
 		public void MoveDownToEdge2 (GameObject go) {
-			string func = "MoveToEdge";
-			iTween.MoveBy (go, iTween.Hash ("y", -1, "time", 0.11f, "easetype", "easeInQuad", "oncomplete", func, "oncompletetarget", gameObject, "oncompleteparams", go));
+			iTween.MoveBy (go, iTween.Hash ("y", -1, "time", 0.11f, "easetype", "easeInQuad", "oncomplete", "MoveToEdge", "oncompletetarget", gameObject, "oncompleteparams", go));
 		}
 
 		/// <summary>
