@@ -400,7 +400,7 @@ public class SpaceShip : CoreScript {
 				ScriptUtils.HideBubble (speechBubbleComputer);
 				// The ghost is a preview of the target placement at (9, 8), drawn with tile 140
 				// and blinked by Blink.
-				ghostBlock = DropBlock.CreateBlock (BLOCK_TYPE.STANDARD, 140, ((int[][])BlockField.BLOCK_SHAPES[7].Clone()), 1, 1);
+				ghostBlock = DropBlock.CreateBlock (BLOCK_TYPE.STANDARD, (int)FRAME.SHIP, ((int[][])BlockField.BLOCK_SHAPES[7].Clone()), 1, 1);
 				ghostBlock.SetPos (9, 8);
 				StartCoroutine ("Blink");
 				m1 = Marker.Create (9, 10);
@@ -462,7 +462,7 @@ public class SpaceShip : CoreScript {
 				
 				GameSim.I.mode = MODE.MODE_WAIT;
 				GameSim.I.nextMode = MODE.MODE_WAIT;
-				ghostBlock = DropBlock.CreateBlock (BLOCK_TYPE.STANDARD, 140, new int[][]{new int[]{0,1,0},new int[]{1,1,1}}, 1, 1);
+				ghostBlock = DropBlock.CreateBlock (BLOCK_TYPE.STANDARD, (int)FRAME.SHIP, new int[][]{new int[]{0,1,0},new int[]{1,1,1}}, 1, 1);
 				ghostBlock.SetPos (17, 7);
 				StartCoroutine ("Blink");
 				InputGame.I.inputEnabled = true;
@@ -799,7 +799,7 @@ public class SpaceShip : CoreScript {
 				while (blockHitTileID == 0) {
 					yield return null;
 				}
-				if (blockHitTileID == 138) break;
+				if (blockHitTileID == (int)FRAME.TNT) break;
 
 				yield return new WaitForSeconds (0.5f);
 				speechBubble1.GetComponent<GuiSpeechBubble>().confirmRequired = true;
@@ -913,7 +913,7 @@ public class SpaceShip : CoreScript {
 			
 			// The shape is cloned before rotating so the rotation works on a copy rather than on
 			// the BLOCK_SHAPES entry itself.
-			ghostBlock = DropBlock.CreateBlock (BLOCK_TYPE.STANDARD, 140, MathUtils.Rotate2DArray((int[][])BlockField.BLOCK_SHAPES[6].Clone()), 1, 1);
+			ghostBlock = DropBlock.CreateBlock (BLOCK_TYPE.STANDARD, (int)FRAME.SHIP, MathUtils.Rotate2DArray((int[][])BlockField.BLOCK_SHAPES[6].Clone()), 1, 1);
 			ghostBlock.SetPos (25, 6);
 
 			StartCoroutine ("Blink");
@@ -1038,7 +1038,7 @@ public class SpaceShip : CoreScript {
 			yield return new WaitForSeconds (2.3f);
 			
 			// The chip item spawns one row below Drony and is marked as the primary goal.
-			Block chipItem = Item.Create (55, drony.GetGX (), drony.GetGY () - 1, BlockField.BF.gameObject, true);
+			Block chipItem = Item.Create ((int)ITEM.CHIPS, drony.GetGX (), drony.GetGY () - 1, BlockField.BF.gameObject, true);
 			chipItem.GetComponent<Item>().goalType = GOAL_TYPE.PRIMARY;
 			SoundManager.SM.PlaySound (SOUND_ID.Collect, SOUND_ID.Collect_vol, false);
 			

@@ -56,13 +56,13 @@ public class SpaceshipTutDisplay : MonoBehaviour
         // animations Show uses.
         if (gameObject.name == "TutorialDisplayFlicker")
         {
-            spritemap.SetFrameNum(4);
+            spritemap.SetFrameNum((int)TUT_FRAME.LINES);
             StartCoroutine("Flicker");
         }
         else
         {
             
-            spritemap.SetFrameNum(1);
+            spritemap.SetFrameNum((int)TUT_FRAME.EMPTY);
 
             ANI_FACE_ID = spritemap.AddAnim(new int[] { 7, 8, 7, 8, 7, 8, 7 }, 1 / 10f, false);
             // Each animation plays once and alternates with frame 1.
