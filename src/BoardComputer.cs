@@ -89,7 +89,7 @@ public class BoardComputer : MonoBehaviour {
 	private string speechBubbleSfx = "SpeechBubble3";
 	private Vector3 droneHidingPos = new Vector3(1.5f, -1.0f, 1f);
 	
-	private MOOD mode = MOOD.OFF;
+	private MOOD mood = MOOD.OFF;
 	private int speakCnt;
 	
 	// CREATES BOARD COMPUTER AT THE BOTTOM OF THE SCREEN
@@ -231,14 +231,14 @@ public class BoardComputer : MonoBehaviour {
 	
 	public void Hide() {
 		isActive = false;
-		mode = MOOD.OFF;
-		// Flicker and RandomFlicker keep running; Flicker checks isActive and mode itself.
+		mood = MOOD.OFF;
+		// Flicker and RandomFlicker keep running; Flicker checks isActive and mood itself.
 		StopCoroutine("Blink");
 		gameObject.SetVisibility(false);
 	}
 	
-	public void SetMood(MOOD mode) {
-		this.mode = mode;
+	public void SetMood(MOOD mood) {
+		this.mood = mood;
 		UpdateFaceFrame();
 		UpdateMouthFrame();
 	}
@@ -341,11 +341,11 @@ public class BoardComputer : MonoBehaviour {
 	
 	private void UpdateFaceFrame() {
 		// For OFF this gives FACE_OFF.
-		face.SetFrameNum((int)System.Enum.Parse(typeof(FRAME), "FACE_"+mode.ToString()));
+		face.SetFrameNum((int)System.Enum.Parse(typeof(FRAME), "FACE_"+mood.ToString()));
 	}
 	
 	private void UpdateMouthFrame() {
-		mouth.SetFrameNum((int)System.Enum.Parse(typeof(FRAME), "MOUTH_"+mode.ToString()));
+		mouth.SetFrameNum((int)System.Enum.Parse(typeof(FRAME), "MOUTH_"+mood.ToString()));
 	}
 	
 	// talking
@@ -375,7 +375,7 @@ public class BoardComputer : MonoBehaviour {
 	IEnumerator Flicker(int cnt = 6) {
 		// Toggles each renderer cnt times, 0.05 s apart, then forces all of them visible, whatever
 		// the count.
-		if(isActive && mode != MOOD.OFF) {
+		if(isActive && mood != MOOD.OFF) {
 			while(cnt-- > 0) {
 				// hide, show basic
 				mouth.renderer.enabled = !mouth.renderer.enabled;
@@ -404,12 +404,12 @@ public class BoardComputer : MonoBehaviour {
 	 */
 	IEnumerator Blink() {
 		while(true) {
-			if(mode != MOOD.OFF) {
+			if(mood != MOOD.OFF) {
 				eyes.gameObject.renderer.enabled = false;
 				// The callback runs when the blink ends and shows the eyes again only if the mood
 				// wasn't set to OFF meanwhile.
 				face.callback = delegate {
-					if(mode != MOOD.OFF) {
+					if(mood != MOOD.OFF) {
 						eyes.gameObject.renderer.enabled = true;
 						UpdateFaceFrame();
 					}

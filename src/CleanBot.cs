@@ -64,7 +64,7 @@ public class CleanBot : MonoBehaviour {
 				g.MoveLeft();
 			}
 		} else {
-			StopAniDive();
+			StopAniDrive();
 			if(onDriveComplete != null) {
 				onDriveComplete();
 			}
@@ -75,7 +75,7 @@ public class CleanBot : MonoBehaviour {
 		body.Play(ANI_DRIVE, true);
 	}
 	
-	public void StopAniDive() {
+	public void StopAniDrive() {
 		body.Stop(ANI_DRIVE);
 	}
 	

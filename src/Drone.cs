@@ -79,15 +79,15 @@ public class Drone : MonoBehaviour
 	/// </summary>
 	private void UpdateSpritemap()
 	{
-		int f1 = body.GetFrameNum();
+		int bodyFrame = body.GetFrameNum();
 		body.Initialize(g.GetAtlas(ATLAS_ID.DRONE));
-		body.SetFrameNum(f1);
+		body.SetFrameNum(bodyFrame);
 		GunDeco[] decos = GetComponentsInChildren<GunDeco>();
 		
 		foreach (GunDeco deco in decos)
 		{
-			int f2 = deco.s.GetFrameNum();
-			deco.Init(g.GetAtlas(ATLAS_ID.DRONE), f2);
+			int decoFrame = deco.s.GetFrameNum();
+			deco.Init(g.GetAtlas(ATLAS_ID.DRONE), decoFrame);
 		}
 	}
 	
@@ -467,18 +467,18 @@ public class Drone : MonoBehaviour
 		vp.x -= BlockField.BLOCK_SIZE * g.dir;
 		vp.y -= BlockField.BLOCK_SIZE * g.dirY;
 		transform.position = vp;
-		string er = "linear";
+		string easeType = "linear";
 		
 		// The last queued step eases out so the drone settles, while intermediate steps stay
 		// linear and chain without visible stops.
 		if (flyQueue.Count == 0)
 		{
-			er = "easeOutQuad";
+			easeType = "easeOutQuad";
 		}
 		
 		UpdateSpritemap();
 		
-		iTween.MoveBy(gameObject, iTween.Hash("amount", new Vector3(BlockField.BLOCK_SIZE * g.dir, BlockField.BLOCK_SIZE * g.dirY, 0f), "time", FLY_SPEED * speedMulti, "easetype", er, "oncomplete", "FlyFinished", "oncompletetarget", gameObject));
+		iTween.MoveBy(gameObject, iTween.Hash("amount", new Vector3(BlockField.BLOCK_SIZE * g.dir, BlockField.BLOCK_SIZE * g.dirY, 0f), "time", FLY_SPEED * speedMulti, "easetype", easeType, "oncomplete", "FlyFinished", "oncompletetarget", gameObject));
 	}
 
 	/// <summary>
@@ -506,16 +506,16 @@ public class Drone : MonoBehaviour
 		
 		if (flyQueue.Count > 0)
 		{
-			Vector2 st = flyQueue[0];
+			Vector2 step = flyQueue[0];
 			
-			if (BlockField.IsPassable(GetGX() + (int)st.x, GetGY() + (int)st.y) || g.ignorePhysics)
+			if (BlockField.IsPassable(GetGX() + (int)step.x, GetGY() + (int)step.y) || g.ignorePhysics)
 			{
 				flyQueue.RemoveAt(0);
-				g.FlyToDir(st);
+				g.FlyToDir(step);
 			}
 			else
 			{
-				StartAttack(GetGX() + (int)st.x, GetGY() + (int)st.y);
+				StartAttack(GetGX() + (int)step.x, GetGY() + (int)step.y);
 				flyQueue = null;
 				g.busy = false;
 			}

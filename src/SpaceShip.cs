@@ -408,7 +408,7 @@ public class SpaceShip : CoreScript {
 				// the hint and fail messages.
 				speechBubble1.GetComponent<GuiSpeechBubble> ().confirmRequired = false;
 				speechBubbleComputer.GetComponent<GuiSpeechBubble> ().confirmRequired = false;
-				bool aniIsRunning = false;
+				bool hintShown = false;
 				float lastInput = Time.timeSinceLevelLoad;
 				// The loop ends only once the player stands above row 8 and orgY is -1 or less.
 				while (player.g.b.GetGY() <= 8 || player.g.orgY > -1) {
@@ -416,9 +416,9 @@ public class SpaceShip : CoreScript {
 						lastInput = Time.timeSinceLevelLoad;
 					}
 					// After 3 seconds without Action, Left or Right, the press-space hint is
-					// shown. aniIsRunning is never reset, so the hint appears at most once.
-					if (Time.timeSinceLevelLoad - lastInput > 3 && !aniIsRunning) {
-						aniIsRunning = true;
+					// shown. hintShown is never reset, so the hint appears at most once.
+					if (Time.timeSinceLevelLoad - lastInput > 3 && !hintShown) {
+						hintShown = true;
 						ScriptUtils.PrepareBubble (speechBubbleComputer, MsgUtils.I.Msg ("ship.tutorial.computer.pressspace"));
 					}
 					if (flagBlockFailed) {
@@ -756,7 +756,7 @@ public class SpaceShip : CoreScript {
 			// Drony is handled here as a Gun, so isEnemy can make it a target only while aiming.
 			Gun drony = GunUtils.I.FindByLabel ("Drony");	
 			
-			bool pos;
+			bool dodged;
 			// Shooting is repeated until the hit tile is 138. Any other hit plays the fail line
 			// and re-arms aiming.
 			while (true) {
@@ -775,7 +775,7 @@ public class SpaceShip : CoreScript {
 				GameSim.I.nextMode = MODE.MODE_WAIT;
 				drony.isEnemy = false;
 				
-				pos = false;
+				dodged = false;
 				// BlockHitMessage records the first hit tile and clears Block.observer, so each
 				// shot reports at most one hit.
 				Block.observer = gameObject;
@@ -787,14 +787,14 @@ public class SpaceShip : CoreScript {
 				// upward.
 				if (playerAngleID == 18 ||  playerAngleID == 19) delay = 0.2f;
 				yield return new WaitForSeconds (delay);
-				// At angle IDs 14 to 15 Drony dodges right, and at 18 to 19 it dodges up. pos
+				// At angle IDs 14 to 15 Drony dodges right, and at 18 to 19 it dodges up. dodged
 				// records that a dodge happened.
 				if (playerAngleID >= 14 && playerAngleID <= 15) {
 					drony.FlyRight();
-					pos = true;
+					dodged = true;
 				} else if (playerAngleID == 18 || playerAngleID == 19) {
 					drony.FlyUp ();
-					pos = true;
+					dodged = true;
 				}
 				while (blockHitTileID == 0) {
 					yield return null;
@@ -820,7 +820,7 @@ public class SpaceShip : CoreScript {
 			drone.flyQueue = new List<Vector2>(){new Vector2(1,-1), new Vector2(1,1), new Vector2(1,-1), new Vector2(1,1) ,new Vector2(0,-1)};
 			// If Drony never dodged, one extra right step is added so its damage flight still ends
 			// in the same place.
-			if (!pos) drone.flyQueue.Add (new Vector2(1,0));
+			if (!dodged) drone.flyQueue.Add (new Vector2(1,0));
 			drone.StartDamageAni();
 			drone.StartFlyQeue(1f);
 			drone.StopEatingChips();
@@ -1417,12 +1417,12 @@ public class SpaceShip : CoreScript {
 		/// </summary>
 		public void MoveToHole (GameObject go) {
 			BlockField.GetCell (go.GetComponent<Block>().GetGX (), go.GetComponent<Block>().GetGY ()).Clear ();
-			int shiftn = 0;
+			int shift = 0;
 			if (hole - go.transform.position.x > 0) {
-				shiftn = -2;
+				shift = -2;
 			}
-			float time = Mathf.Abs(hole + shiftn - go.transform.position.x) / 2f;
-			iTween.MoveTo (go, iTween.Hash ("x", hole + shiftn, "time", time, "easetype", "easeInQuad", "oncomplete", "SuckOut", "oncompletetarget", gameObject, "oncompleteparams", go));
+			float time = Mathf.Abs(hole + shift - go.transform.position.x) / 2f;
+			iTween.MoveTo (go, iTween.Hash ("x", hole + shift, "time", time, "easetype", "easeInQuad", "oncomplete", "SuckOut", "oncompletetarget", gameObject, "oncompleteparams", go));
 		}
 		
 		/// <summary>

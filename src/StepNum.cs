@@ -16,11 +16,11 @@ public class StepNum : MonoBehaviour
     {
         // The prefab must carry a StepNum component, otherwise the assignment and the return both
         // fail.
-        GameObject gameObject = (GameObject)Instantiate(Resources.Load("StepNum"));
-        gameObject.transform.parent = parent.transform;
-        gameObject.transform.localPosition = new Vector3(0.125f, yPos, 0);
-        gameObject.GetComponent<StepNum>().g = parent;
-        return gameObject.GetComponent<StepNum>();
+        GameObject go = (GameObject)Instantiate(Resources.Load("StepNum"));
+        go.transform.parent = parent.transform;
+        go.transform.localPosition = new Vector3(0.125f, yPos, 0);
+        go.GetComponent<StepNum>().g = parent;
+        return go.GetComponent<StepNum>();
     }
 
     public void Init(int num = 1)
