@@ -112,27 +112,27 @@ public class Drone : MonoBehaviour
 		g.dataObj.fireRange = 9;
         g.showAmmo = false;
 		
-		Vector3 ap = g.armor.transform.localPosition;
-		ap.y = 1;
-		g.armor.transform.localPosition = ap;
+		Vector3 armorPos = g.armor.transform.localPosition;
+		armorPos.y = 1;
+		g.armor.transform.localPosition = armorPos;
 		
 		if (g.label == "Drony") 
 		{
-			GunDeco df = GunDeco.Create(bodyGO);
-			df.Init(g.GetAtlas(ATLAS_ID.DRONE), (int)FRAME.FLAG);
-			df.transform.localPosition = new Vector3(0f, 0f, -0.03f);
+			GunDeco flag = GunDeco.Create(bodyGO);
+			flag.Init(g.GetAtlas(ATLAS_ID.DRONE), (int)FRAME.FLAG);
+			flag.transform.localPosition = new Vector3(0f, 0f, -0.03f);
 		}
 		else if (g.label.IndexOf("Drone3") != -1)
 		{
-			GunDeco de = GunDeco.Create(bodyGO);
-			de.Init(g.GetAtlas(ATLAS_ID.DRONE), (int)FRAME.EARRING);
-			de.transform.localPosition = new Vector3(0f, 0f, -0.03f);
+			GunDeco earring = GunDeco.Create(bodyGO);
+			earring.Init(g.GetAtlas(ATLAS_ID.DRONE), (int)FRAME.EARRING);
+			earring.transform.localPosition = new Vector3(0f, 0f, -0.03f);
 		}
 
 		g.isEnemy = false;
-		Vector3 op = bodyGO.transform.localPosition;
-		op.y = -0.2467527f;
-		bodyGO.transform.localPosition = op;
+		Vector3 bodyPos = bodyGO.transform.localPosition;
+		bodyPos.y = -0.2467527f;
+		bodyGO.transform.localPosition = bodyPos;
     }
 	
 	public void Remove()
@@ -363,9 +363,9 @@ public class Drone : MonoBehaviour
 		g.isEnemy = false;
 		Destroy (main.transform.Find ("Ammo").gameObject);
 		Destroy (main.transform.Find ("Armor").gameObject);
-		Vector3 po = gameObject.transform.localPosition;
-		po.z = 0.2f;
-		gameObject.transform.localPosition = po;
+		Vector3 pos = gameObject.transform.localPosition;
+		pos.z = 0.2f;
+		gameObject.transform.localPosition = pos;
 		StartDriveAni ();
         StartGreenMode();
 		StartCoroutine("Blink");
