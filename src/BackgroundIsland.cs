@@ -10,9 +10,6 @@ public class BackgroundIsland : MonoBehaviour {
 	
 	private float a;
 	
-	public BackgroundIsland(){
-	}
-	
 	/// <summary>
 	/// The island is parented under BlockLevel.I, so that level must exist when this is called.
 	/// </summary>

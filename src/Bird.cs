@@ -33,10 +33,6 @@ public class Bird : MonoBehaviour
     private float speed = 0.05f;
     private int w = 8;
 
-    public Bird()
-    {
-    }
-
     /// <summary>
     /// yOffset is applied in Start, in sixteenths of a block.
     /// </summary>

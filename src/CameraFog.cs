@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using System.Runtime.CompilerServices;
 
 /// <summary>
 /// Scales fog up for the render and back down afterwards, except on OSX and Linux players.
@@ -10,12 +9,6 @@ public class CameraFog : MonoBehaviour
     private bool isOSX;
     private bool isLinux;
 
-    public CameraFog()
-    {
-        
-    }
-
-    // Methods
     private void Awake()
     {
         // Matches on the platform enum name, so every OSX or Linux variant counts, editor

@@ -4,9 +4,6 @@ public class StarFieldGame : MonoBehaviour {
 	
 	public static StarFieldGame INSTANCE;
 	
-	public StarFieldGame(){
-	}
-	
 	
 	public void Pause(){
 

@@ -5,9 +5,6 @@ public class Starfield : MonoBehaviour {
 	public static Starfield INSTANCE;
 	private Color color;
 	
-	public Starfield(){
-	}
-	
 	void Awake(){
 		INSTANCE = this;
 	}

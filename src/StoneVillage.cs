@@ -3,9 +3,6 @@ using System.Collections;
 
 public class StoneVillage : CoreScript {
 
-	public StoneVillage(){
-	}
-
 	public override void AwakeHandler () {
 	}
 	
