@@ -152,7 +152,7 @@ public class Bird : MonoBehaviour
         SoundManager.I.PlaySound(SOUND_ID.BirdFlyAway, SOUND_ID.BirdFlyAway_vol, false);
         // Moves 25 up and 9..13 sideways in dir over 3..4 s, then calls Remove.
         iTween.MoveBy(base.gameObject, iTween.Hash(new object[]
-        { "amount", new Vector3((float)(this.dir * Random.Range(9, 14)), 25f, 0f),
+        { "amount", new Vector3(this.dir * Random.Range(9, 14), 25f, 0f),
             "time", Random.value + 3f,
             "easetype", "linear",
             "oncomplete", "Remove",

@@ -97,7 +97,7 @@ public class GrassLand : CoreScript {
     }
 
     private void ShowTBCText() {
-        GameObject go = (GameObject)Instantiate(Resources.Load("ToBeContinuedText")) as GameObject;
+        GameObject go = (GameObject)Instantiate(Resources.Load("ToBeContinuedText"));
         // The text is placed near camera checkpoint 4, where the final pan ends.
         go.transform.position = new Vector3(104, 13, -5);
         StartCoroutine(FadeIn(go.gameObject, 4.0f));
@@ -957,7 +957,7 @@ public class GrassLand : CoreScript {
     }
 
     private Cloud CreateCloud(int frame) {
-        GameObject go = (GameObject)Instantiate(Resources.Load("Cloud")) as GameObject;
+        GameObject go = (GameObject)Instantiate(Resources.Load("Cloud"));
         go.transform.parent = BlockLevel.I.gameObject.transform;
         Cloud c = go.GetComponent<Cloud>();
         c.frame = frame;
@@ -1118,8 +1118,7 @@ public class GrassLand : CoreScript {
         // The camera target is pushed to at least 1 unit right of the current camera, so this
         // flight never pans backwards.
         Vector3 camp = camCheckpoints[3];
-        float campX = camp.x;
-        if (campX <= Camera.main.transform.position.x)
+        if (camp.x <= Camera.main.transform.position.x)
             camp.x = Camera.main.transform.position.x + 1;
         CamFlight(camp, 4.0f, "none");
 

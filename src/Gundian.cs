@@ -228,7 +228,7 @@ public class Gundian:MonoBehaviour
 		// grid position stays ahead of the drawn one.
 		Vector3 v=transform.position;
 		v.x-=BlockField.BLOCK_SIZE*g.dir;
-		(transform.position)=v;
+		transform.position=v;
 		
 		
 		iTween.MoveBy(gameObject,iTween.Hash("amount",new Vector3(BlockField.BLOCK_SIZE*g.dir,0,0),"time",ANI_JUMP_TIME,"easetype","linear"));
