@@ -145,7 +145,7 @@ public class GrassLand : CoreScript {
 
     public override void NoticeBlockItem(Block item) {
         switch (item.tileID) {
-        case 18:
+        case (int)ITEM.SOIL:
             // The terrain-block tip needs the manual to be closed (step 4) and no scene running.
             // The 1 s delay lets the block settle first. item is checked again because it may be
             // gone by then.
@@ -422,7 +422,7 @@ public class GrassLand : CoreScript {
         } else {
             // An item of tile 5 counts as set down only when it lands away from the player's own
             // cell.
-            if (block.type == BLOCK_TYPE.ITEM && block.tileID == 5) {             
+            if (block.type == BLOCK_TYPE.ITEM && (ITEM)block.tileID == ITEM.SPEED) {             
                 if (block.GetGX() != player.GetGX() || block.GetGY() != player.GetGY()) {
                     SpeedItemdown = true; 
                  } 
@@ -436,8 +436,8 @@ public class GrassLand : CoreScript {
                         isNoticeSetItem = true;
                         computer.SetMood(BoardComputer.MOOD.NORMAL);
                         ComputerSays("computer.tip.hititem");
-                        if (block.tileID == 5) {
-                            ItemBar.INVENTAR.AddItem(5, true);
+                        if ((ITEM)block.tileID == ITEM.SPEED) {
+                            ItemBar.INVENTAR.AddItem((int)ITEM.SPEED, true);
                             GameManager.DelayCallback(0.1f, () => { });
                         }
                         confirmationCallback = delegate() {
@@ -596,7 +596,7 @@ public class GrassLand : CoreScript {
                     scriptInAction = false;
                     computer.LookAt(BoardComputer.EYEPOS.RIGHT);
                     computer.SetMood(BoardComputer.MOOD.HAPPY);
-                    ItemBar.INVENTAR.AddItem(6, true);
+                    ItemBar.INVENTAR.AddItem((int)ITEM.CONTAINER, true);
                     BlockField.I.objectsToWait.Remove(gameObject);
                 };
             };
@@ -660,7 +660,7 @@ public class GrassLand : CoreScript {
             computer.onFlyFinishCallback = delegate() {
                 computer.LookAt(BoardComputer.EYEPOS.CENTER);
                 ComputerSays("computer.tip.repair");
-                ItemBar.INVENTAR.AddItem(1, false);
+                ItemBar.INVENTAR.AddItem((int)ITEM.REPAIR, false);
                 scriptInAction = false;
             };
             computer.FlyToX(player.GetGX() - 2);
@@ -927,7 +927,7 @@ public class GrassLand : CoreScript {
                 GameManager.I.state = GAME_STATE.GAME;
                 // The repair kit is placed on the destroyed Gundian's cell and marked as the
                 // primary goal. Ending() needs it to be non-null.
-                repairkit = Item.Create(56, gun.GetGX(), gun.GetGY(), BlockField.BF.gameObject, true);
+                repairkit = Item.Create((int)ITEM.REPAIRKIT, gun.GetGX(), gun.GetGY(), BlockField.BF.gameObject, true);
                 repairkit.GetComponent<Item>().goalType = GOAL_TYPE.PRIMARY;
                 // goalPos sets where the ending stages the drones and the island. For example,
                 // with the player at gx 87, goalPos is 95, which is the same as the default.

@@ -26,8 +26,8 @@ public class Growgine : MonoBehaviour
     {
         var cell = BlockLevel.GetCell(gx, gy);
         // Typing via GetTypeInfo(9) also sets the flags StampCell needs.
-        cell.type = BlockLevel.GetTypeInfo(9).type; // so werden auch die Flags gesetzt, die StampCell brauch
-        cell.tileID = 9;
+        cell.type = BlockLevel.GetTypeInfo((int)FRAME.PLANT).type; // so werden auch die Flags gesetzt, die StampCell brauch
+        cell.tileID = (int)FRAME.PLANT;
         var block = TerrainBlock.Create(cell.type, cell.tileID, gx, gy, BlockField.BF.gameObject);
         cell.block = block.gameObject;
         return block;
