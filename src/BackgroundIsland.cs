@@ -8,7 +8,7 @@ public class BackgroundIsland : MonoBehaviour {
 	
 	public bool hasFadeFinished;
 	
-	private float a;
+	private float alpha;
 	
 	/// <summary>
 	/// The island is parented under BlockLevel.I, so that level must exist when this is called.
@@ -55,11 +55,11 @@ public class BackgroundIsland : MonoBehaviour {
 		
 		// Adding 0.003 each step needs about 334 steps at roughly 0.01 s each, so the fade takes
 		// at least 3.3 s.
-		while( a<1 ){
+		while( alpha<1 ){
 			
-			a+= 0.003f;
+			alpha+= 0.003f;
 			
-			Block.Colorize( gameObject, new Color(1,1,1,a) );
+			Block.Colorize( gameObject, new Color(1,1,1,alpha) );
 			
 			yield return new WaitForSeconds(0.01f);
 			

@@ -245,27 +245,27 @@ public class Bird : MonoBehaviour
             // hold frame 2.
             int flaps = Random.Range(25, 30);
 
-            int[] array2 = new int[max];
+            int[] frames = new int[max];
             for (int i = 0; i < max; i++)
             {
                 if (i > flaps)
                 {
-                    array2[i] = cur + 1;
+                    frames[i] = cur + 1;
                 }
                 else if (Random.value > 0.5f && i < max - 2)
                 {
-                    array2[i] = cur;
-                    array2[i + 1] = cur + 2;
-                    array2[i + 2] = cur + 1;
+                    frames[i] = cur;
+                    frames[i + 1] = cur + 2;
+                    frames[i + 2] = cur + 1;
                     i += 2;
                 }
                 else
                 {
-                    array2[i] = cur + 1;
+                    frames[i] = cur + 1;
                 }
             }
 
-            this.ANI_FLY = this.spritemap.AddAnim(array2, 0.2f, true);
+            this.ANI_FLY = this.spritemap.AddAnim(frames, 0.2f, true);
             this.spritemap.Play(this.ANI_FLY, true);
 
             if (this.isWorldmap)

@@ -3,7 +3,7 @@ using System.Collections;
 
 public class Cloud:MonoBehaviour
 {
-	Vector2 velocity=new Vector2(0.005f,0);
+	Vector2 parallax=new Vector2(0.005f,0);
 	public float speed;
 	public bool isForeground;
 	
@@ -36,7 +36,7 @@ public class Cloud:MonoBehaviour
     	if (isForeground) {
     		// Moves opposite camera velocity at 0.5 % per frame, with y scale 0 so only horizontal
     		// parallax applies.
-    		Vector3 v=transform.position+new Vector3(-Camera.main.velocity.x*velocity.x,-Camera.main.velocity.y*velocity.y,0);
+    		Vector3 v=transform.position+new Vector3(-Camera.main.velocity.x*parallax.x,-Camera.main.velocity.y*parallax.y,0);
     		transform.position=v;
     	}
     }

@@ -46,7 +46,7 @@ public class GrassLand : CoreScript {
 
     private BackgroundIsland island = null;
 
-    private GameObject m1;
+    private GameObject terrainBlockMarker;
 
     private int goalPos = 95;
 
@@ -153,7 +153,7 @@ public class GrassLand : CoreScript {
                 GameManager.DelayCallback(1.0f, () => {
                     noticeBlockGrass = true;
                     if (item != null) {
-                        m1 = Marker.Create(0, 1, item.gameObject);
+                        terrainBlockMarker = Marker.Create(0, 1, item.gameObject);
                     }
                     computer.LookAt(BoardComputer.EYEPOS.RIGHT);
                     computer.SetMood(BoardComputer.MOOD.HAPPY);
@@ -606,9 +606,9 @@ public class GrassLand : CoreScript {
 
         // mute shot
         if (!skipShiftTut && !scriptInAction && round >= 2 && !noticeMuteGun && m.newMode == MODE.MODE_GUNS_AIMING) {
-            if (m1 != null) {
-                Destroy(m1.gameObject);
-                m1 = null;
+            if (terrainBlockMarker != null) {
+                Destroy(terrainBlockMarker.gameObject);
+                terrainBlockMarker = null;
             }
             computer.FlyToX(GetComputerMinPos(player.GetGX() - 3));
             BlockField.I.objectsToWait.Add(gameObject);

@@ -75,7 +75,7 @@ public class Gundian:MonoBehaviour
 		if (g.charSubType==CHAR_SUBTYPE.GUNDIAN_STONE) {
 			id=ATLAS_ID.GUNDIAN_STONE;
 		}
-		ATLAS_ID id2=ATLAS_ID.GUNDIAN_DECO;
+		ATLAS_ID decoId=ATLAS_ID.GUNDIAN_DECO;
 		int type=0;
 		if (BlockLevel.decoType==DECO_TYPE.SNOW) {
 			type=0;
@@ -84,7 +84,7 @@ public class Gundian:MonoBehaviour
 		body.Initialize(id);
 		body.SetFrame(1,7);
 		
-		deco.Initialize(id2);
+		deco.Initialize(decoId);
 		deco.SetFrame(type,UnityEngine.Random.Range(4,6));
 		
 		
@@ -96,7 +96,7 @@ public class Gundian:MonoBehaviour
 		
 		mouth.Initialize(id);
 		
-		decoHead.Initialize(id2);
+		decoHead.Initialize(decoId);
 		decoHead.SetFrame(type,UnityEngine.Random.Range(1,3));
 		g.trajectoryColor="000000";
 		SetMouthFrame(FRAME_BODY.OFF);

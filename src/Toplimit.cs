@@ -36,21 +36,21 @@ public class Toplimit : MonoBehaviour {
 	}
 	
 	public IEnumerator FadeIn() {
-		float speed = 1.0f;
+		float duration = 1.0f;
 		float t = 0;
 		while (t <= 1.0f) {
-			t += Time.deltaTime / speed;
+			t += Time.deltaTime / duration;
 			Block.Colorize(gameObject, new Color(1.0f, 1.0f, 1.0f, t));
 			yield return null;
 		}
 	}
 	
 	public IEnumerator FadeOut() {
-		float speed = 1.0f;
+		float duration = 1.0f;
 		float t = 0;
 		float a = 1;
 		while (t <= 1.0f) {
-			t += Time.deltaTime / speed;
+			t += Time.deltaTime / duration;
 			a = 1 - t;
 			Block.Colorize(gameObject, new Color(1.0f, 1.0f, 1.0f, a));
 			yield return null;
