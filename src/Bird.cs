@@ -33,10 +33,6 @@ public class Bird : MonoBehaviour
     private float speed = 0.05f;
     private int w = 8;
 
-    public Bird()
-    {
-    }
-
     /// <summary>
     /// yOffset is applied in Start, in sixteenths of a block.
     /// </summary>
@@ -156,7 +152,7 @@ public class Bird : MonoBehaviour
         SoundManager.I.PlaySound(SOUND_ID.BirdFlyAway, SOUND_ID.BirdFlyAway_vol, false);
         // Moves 25 up and 9..13 sideways in dir over 3..4 s, then calls Remove.
         iTween.MoveBy(base.gameObject, iTween.Hash(new object[]
-        { "amount", new Vector3((float)(this.dir * Random.Range(9, 14)), 25f, 0f),
+        { "amount", new Vector3(this.dir * Random.Range(9, 14), 25f, 0f),
             "time", Random.value + 3f,
             "easetype", "linear",
             "oncomplete", "Remove",
@@ -249,27 +245,27 @@ public class Bird : MonoBehaviour
             // hold frame 2.
             int flaps = Random.Range(25, 30);
 
-            int[] array2 = new int[max];
+            int[] frames = new int[max];
             for (int i = 0; i < max; i++)
             {
                 if (i > flaps)
                 {
-                    array2[i] = cur + 1;
+                    frames[i] = cur + 1;
                 }
                 else if (Random.value > 0.5f && i < max - 2)
                 {
-                    array2[i] = cur;
-                    array2[i + 1] = cur + 2;
-                    array2[i + 2] = cur + 1;
+                    frames[i] = cur;
+                    frames[i + 1] = cur + 2;
+                    frames[i + 2] = cur + 1;
                     i += 2;
                 }
                 else
                 {
-                    array2[i] = cur + 1;
+                    frames[i] = cur + 1;
                 }
             }
 
-            this.ANI_FLY = this.spritemap.AddAnim(array2, 0.2f, true);
+            this.ANI_FLY = this.spritemap.AddAnim(frames, 0.2f, true);
             this.spritemap.Play(this.ANI_FLY, true);
 
             if (this.isWorldmap)

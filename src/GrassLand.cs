@@ -46,7 +46,7 @@ public class GrassLand : CoreScript {
 
     private BackgroundIsland island = null;
 
-    private GameObject m1;
+    private GameObject terrainBlockMarker;
 
     private int goalPos = 95;
 
@@ -97,7 +97,7 @@ public class GrassLand : CoreScript {
     }
 
     private void ShowTBCText() {
-        GameObject go = (GameObject)Instantiate(Resources.Load("ToBeContinuedText")) as GameObject;
+        GameObject go = (GameObject)Instantiate(Resources.Load("ToBeContinuedText"));
         // The text is placed near camera checkpoint 4, where the final pan ends.
         go.transform.position = new Vector3(104, 13, -5);
         StartCoroutine(FadeIn(go.gameObject, 4.0f));
@@ -145,7 +145,7 @@ public class GrassLand : CoreScript {
 
     public override void NoticeBlockItem(Block item) {
         switch (item.tileID) {
-        case 18:
+        case (int)ITEM.SOIL:
             // The terrain-block tip needs the manual to be closed (step 4) and no scene running.
             // The 1 s delay lets the block settle first. item is checked again because it may be
             // gone by then.
@@ -153,7 +153,7 @@ public class GrassLand : CoreScript {
                 GameManager.DelayCallback(1.0f, () => {
                     noticeBlockGrass = true;
                     if (item != null) {
-                        m1 = Marker.Create(0, 1, item.gameObject);
+                        terrainBlockMarker = Marker.Create(0, 1, item.gameObject);
                     }
                     computer.LookAt(BoardComputer.EYEPOS.RIGHT);
                     computer.SetMood(BoardComputer.MOOD.HAPPY);
@@ -422,7 +422,7 @@ public class GrassLand : CoreScript {
         } else {
             // An item of tile 5 counts as set down only when it lands away from the player's own
             // cell.
-            if (block.type == BLOCK_TYPE.ITEM && block.tileID == 5) {             
+            if (block.type == BLOCK_TYPE.ITEM && (ITEM)block.tileID == ITEM.SPEED) {             
                 if (block.GetGX() != player.GetGX() || block.GetGY() != player.GetGY()) {
                     SpeedItemdown = true; 
                  } 
@@ -436,8 +436,8 @@ public class GrassLand : CoreScript {
                         isNoticeSetItem = true;
                         computer.SetMood(BoardComputer.MOOD.NORMAL);
                         ComputerSays("computer.tip.hititem");
-                        if (block.tileID == 5) {
-                            ItemBar.INVENTAR.AddItem(5, true);
+                        if ((ITEM)block.tileID == ITEM.SPEED) {
+                            ItemBar.INVENTAR.AddItem((int)ITEM.SPEED, true);
                             GameManager.DelayCallback(0.1f, () => { });
                         }
                         confirmationCallback = delegate() {
@@ -596,7 +596,7 @@ public class GrassLand : CoreScript {
                     scriptInAction = false;
                     computer.LookAt(BoardComputer.EYEPOS.RIGHT);
                     computer.SetMood(BoardComputer.MOOD.HAPPY);
-                    ItemBar.INVENTAR.AddItem(6, true);
+                    ItemBar.INVENTAR.AddItem((int)ITEM.CONTAINER, true);
                     BlockField.I.objectsToWait.Remove(gameObject);
                 };
             };
@@ -606,9 +606,9 @@ public class GrassLand : CoreScript {
 
         // mute shot
         if (!skipShiftTut && !scriptInAction && round >= 2 && !noticeMuteGun && m.newMode == MODE.MODE_GUNS_AIMING) {
-            if (m1 != null) {
-                Destroy(m1.gameObject);
-                m1 = null;
+            if (terrainBlockMarker != null) {
+                Destroy(terrainBlockMarker.gameObject);
+                terrainBlockMarker = null;
             }
             computer.FlyToX(GetComputerMinPos(player.GetGX() - 3));
             BlockField.I.objectsToWait.Add(gameObject);
@@ -660,7 +660,7 @@ public class GrassLand : CoreScript {
             computer.onFlyFinishCallback = delegate() {
                 computer.LookAt(BoardComputer.EYEPOS.CENTER);
                 ComputerSays("computer.tip.repair");
-                ItemBar.INVENTAR.AddItem(1, false);
+                ItemBar.INVENTAR.AddItem((int)ITEM.REPAIR, false);
                 scriptInAction = false;
             };
             computer.FlyToX(player.GetGX() - 2);
@@ -927,7 +927,7 @@ public class GrassLand : CoreScript {
                 GameManager.I.state = GAME_STATE.GAME;
                 // The repair kit is placed on the destroyed Gundian's cell and marked as the
                 // primary goal. Ending() needs it to be non-null.
-                repairkit = Item.Create(56, gun.GetGX(), gun.GetGY(), BlockField.BF.gameObject, true);
+                repairkit = Item.Create((int)ITEM.REPAIRKIT, gun.GetGX(), gun.GetGY(), BlockField.BF.gameObject, true);
                 repairkit.GetComponent<Item>().goalType = GOAL_TYPE.PRIMARY;
                 // goalPos sets where the ending stages the drones and the island. For example,
                 // with the player at gx 87, goalPos is 95, which is the same as the default.
@@ -957,7 +957,7 @@ public class GrassLand : CoreScript {
     }
 
     private Cloud CreateCloud(int frame) {
-        GameObject go = (GameObject)Instantiate(Resources.Load("Cloud")) as GameObject;
+        GameObject go = (GameObject)Instantiate(Resources.Load("Cloud"));
         go.transform.parent = BlockLevel.I.gameObject.transform;
         Cloud c = go.GetComponent<Cloud>();
         c.frame = frame;
@@ -1118,8 +1118,7 @@ public class GrassLand : CoreScript {
         // The camera target is pushed to at least 1 unit right of the current camera, so this
         // flight never pans backwards.
         Vector3 camp = camCheckpoints[3];
-        float campX = camp.x;
-        if (campX <= Camera.main.transform.position.x)
+        if (camp.x <= Camera.main.transform.position.x)
             camp.x = Camera.main.transform.position.x + 1;
         CamFlight(camp, 4.0f, "none");
 
