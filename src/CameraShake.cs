@@ -16,12 +16,6 @@ public class CameraShake : MonoBehaviour
     private Vector3 originalPos;
     private Quaternion originalRot;
 
-    public CameraShake()
-    {
-
-    }
-
-    // Methods
     private void Awake()
     {
         // The last instance to wake becomes the global one.

@@ -9,7 +9,6 @@ using UnityEngine;
 /// </summary>
 public class Shake : MonoBehaviour
 {
-    // Fields
     public float shake = 0.2f;
     public float shakeDecay = 0.01f;
     public float shakeMax = 100f;
@@ -19,12 +18,6 @@ public class Shake : MonoBehaviour
     private Vector3 originalPos;
     private Vector3 shakingPos;
 
-    public Shake()
-    {
-        
-    }
-
-    // Methods
     public static Shake Create(GameObject go, SHAKE_TYPE type = SHAKE_TYPE.TWO_D)
     {
         // AddComponent runs Awake straight away, but Start only runs later. Fields set here are
