@@ -79,9 +79,6 @@ public class Gun : MonoBehaviour
 		// Terrain checks depend on this flag, so a unit block is never treated as ground.
 		b = GetComponent<Block>();
 		b.isTerrain = false;
-		Component[] c = this.gameObject.GetComponents<Component>();
-		Component cLast = c[c.Length-1];
-		string solverType = cLast.GetType().FullName;
 		
 		main = transform.FindChild("Main").gameObject;
 		
@@ -286,7 +283,7 @@ public class Gun : MonoBehaviour
 	
 	public int GetAngle()
 	{
-		return (int)GunUtils.I.gunAngles[angleID];
+		return GunUtils.I.gunAngles[angleID];
 	}
 
 	// Set index of the current angle.
@@ -835,11 +832,6 @@ public class Gun : MonoBehaviour
 	{
 		GameObject sweatObj = (GameObject)Instantiate(Resources.Load("SweatParticle"));
 		
-		Vector3  vThisPosition = this.transform.position;
-			vThisPosition.x += 0.5f;
-			vThisPosition.y -= 0.5f;
-
-
 		sweatObj.transform.parent = transform;
 		sweatObj.transform.position = new Vector3(0, 0, 0);
 		sweatObj.transform.localPosition = new Vector3(0.5f, 0, 0.0f);

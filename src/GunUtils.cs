@@ -52,7 +52,7 @@ public class GunUtils : MonoBehaviour
 		float cx = p.x*cos - p.y*sin;
 		float cy = p.y*cos + p.x*sin;
 		
-		return new Vector3(cx, cy*1, p.z);
+		return new Vector3(cx, cy, p.z);
 	}
 	
 	public void ScareAnimals(int gx, int gy) {
@@ -423,8 +423,6 @@ public class GunUtils : MonoBehaviour
 	}
 	
 	public bool MoveGuns() {
-		bool flag = false;
-		
 		int count = guns.Count;
 		Gun g;
 		// Guns are moved from the last to the first in list order.
@@ -433,7 +431,7 @@ public class GunUtils : MonoBehaviour
 			g.TryMoving(false);
 		}
 		
-		return flag;
+		return false;
 	}
 	
 	public Gun PickGunAt(int gx, int gy) {

@@ -325,9 +325,6 @@ public class Gunchar : MonoBehaviour
 	{
 		g.busy = true;
 		int diff = b.GetOGY() - GetGY();
-		Vector3 p = transform.localPosition;
-		p.x = 0;
-		p.y = diff * BlockField.BLOCK_SIZE;
 		
 		// Main is first offset by the height difference to the old grid row, so the sprite starts
 		// where it stood while the block has already moved; the tween then carries it up to

@@ -22,7 +22,7 @@ public class Shake : MonoBehaviour
     {
         // AddComponent runs Awake straight away, but Start only runs later. Fields set here are
         // therefore in place before the shake begins.
-        Shake shake = (Shake)go.AddComponent<Shake>();
+        Shake shake = go.AddComponent<Shake>();
         shake.type = type;
         return shake;
     }
@@ -33,7 +33,7 @@ public class Shake : MonoBehaviour
     /// </summary>
     public static Shake Create(GameObject go, float shake, float shakeDecay, SHAKE_TYPE type = SHAKE_TYPE.TWO_D, float shakeMax = 100f)
     {
-        Shake customShake = (Shake)go.AddComponent<Shake>();
+        Shake customShake = go.AddComponent<Shake>();
         customShake.type = type;
         customShake.shake = shake;
         customShake.shakeDecay = shakeDecay;
