@@ -479,8 +479,8 @@ public class Gun : MonoBehaviour
 					
 					for (int i = 0; i < numLoot;i++) {
 						// Each drop has an even chance of being item type 2 or item type 3.
-						if (UnityEngine.Random.value > 0.5f) itemType = 2;
-						else itemType = 3;
+						if (UnityEngine.Random.value > 0.5f) itemType = (int)ITEM.AMMO;
+						else itemType = (int)ITEM.ARMOR;
 						
 						Item.Create(itemType, GetGX(), GetGY(), BlockField.BF.gameObject, true);
 					}

@@ -505,13 +505,13 @@ public class Gunchar : MonoBehaviour
             // moving until the coroutine is stopped.
             if (this.talkCnt-- <= 0)
             {
-                body.SetFrame(0, bodyFrame);
+                body.SetFrame((int)FRAME_ROW.BODY, bodyFrame);
                 StopCoroutine("Speak");
             }
-            else if (body.GetFrameRow() == 0)
-                body.SetFrame(1, bodyFrame);
+            else if (body.GetFrameRow() == (int)FRAME_ROW.BODY)
+                body.SetFrame((int)FRAME_ROW.TALK, bodyFrame);
             else
-                body.SetFrame(0, bodyFrame);
+                body.SetFrame((int)FRAME_ROW.BODY, bodyFrame);
             yield return new WaitForSeconds(0.13f);
         }
 	}
@@ -555,7 +555,7 @@ public class Gunchar : MonoBehaviour
 	public void StartCarryAni()
 	{
 		SetEyeFrame( FRAME_EYES.CARRY );
-		body.SetFrameNum( 8 );
+		body.SetFrameNum( (int)FRAME_BODY.CARRY );
 		SetShoeFrame( FRAME_SHOES.CARRY );
 		SetBodyStartPos();
 	}
@@ -681,23 +681,23 @@ public class Gunchar : MonoBehaviour
 	
 	private void SetBodyFrame( int frame )
 	{
-		body.SetFrame( 0, frame );
+		body.SetFrame( (int)FRAME_ROW.BODY, frame );
 	}
 	private void SetBodyFrame( FRAME_BODY label )
 	{
-		body.SetFrame( 0, (int)label );
+		body.SetFrame( (int)FRAME_ROW.BODY, (int)label );
 	}
 	public void SetEyeFrame( FRAME_EYES label )
 	{
-		eyes.SetFrame( 2, (int)label );
+		eyes.SetFrame( (int)FRAME_ROW.EYES, (int)label );
 	}
 	/// <summary>
 	/// Front and back shoes use rows 3 and 4 with the same column, so one label sets both feet.
 	/// </summary>
 	public void SetShoeFrame( FRAME_SHOES label )
 	{
-		shoesFront.SetFrame( 3, (int)label );
-		shoesBack.SetFrame( 4, (int)label );
+		shoesFront.SetFrame( (int)FRAME_ROW.SHOES_FRONT, (int)label );
+		shoesBack.SetFrame( (int)FRAME_ROW.SHOES_BACK, (int)label );
 	}
 
 	#endregion
