@@ -37,10 +37,10 @@ public class Bullet : MonoBehaviour {
                 { Mathf.CeilToInt(pos.x) - 1, Mathf.CeilToInt(pos.y) } 
             };
                     
-            Block block_left = null;
+            Block cell_block = null;
             Block target = null;
             Gun g;
-            Vector3 line;
+            Vector3 cell_centre;
             float dist = 0;
             float nearest_dist = 10;
             
@@ -49,26 +49,26 @@ public class Bullet : MonoBehaviour {
                 // Cells above the grid height are skipped.
                 if ( BlockField.IsInViewXY(points [j, 0], points [j, 1]) && points [j, 1] <= BlockField.GetGridHeight() ) {
 
-                    block_left = null;
+                    cell_block = null;
                     g = GunUtils.I.PickGunAt(points [j, 0], points [j, 1]);
                     // The owner's own gun is excluded so a bullet cannot hit the gun that fired
                     // it.
                     if ( g != null && g != owner ) { // check for remote control gun
-                        block_left = g.gameObject.GetComponent<Block>();
+                        cell_block = g.gameObject.GetComponent<Block>();
                     } else if ( Item.PickItemAt(points [j, 0], points [j, 1]) != null ) {
-                        block_left = Item.PickItemAt(points [j, 0], points [j, 1]).GetComponent<Block>();
+                        cell_block = Item.PickItemAt(points [j, 0], points [j, 1]).GetComponent<Block>();
                     } else if ( BlockField.GetCell(points [j, 0], points [j, 1]).type != BLOCK_TYPE.EMPTY ) {
-                        block_left = BlockField.GetCell(points [j, 0], points [j, 1]).block.GetComponent<Block>();
+                        cell_block = BlockField.GetCell(points [j, 0], points [j, 1]).block.GetComponent<Block>();
                     }
 
-                    if ( block_left != null ) {
+                    if ( cell_block != null ) {
                         // Distance is measured to the cell centre at (x + 0.5, y - 0.5).
-                        line = new Vector3(points [j, 0] + 0.5f, points [j, 1] - 0.5f, 0);
-                        dist = Vector3.Distance(line, pos);
+                        cell_centre = new Vector3(points [j, 0] + 0.5f, points [j, 1] - 0.5f, 0);
+                        dist = Vector3.Distance(cell_centre, pos);
                         
                         if ( dist < nearest_dist ) {
                             nearest_dist = dist;
-                            target = block_left;
+                            target = cell_block;
                         }
                     }
                 }

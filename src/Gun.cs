@@ -433,7 +433,7 @@ public class Gun : MonoBehaviour
 	{
 		// Evaluated before damage is applied: a non-enemy that is already at 0 hp is knocked out,
 		// and one more hit kills it for good.
-		bool isConflictingPlayer = hp == 0 && !isEnemy;
+		bool wasKnockedOut = hp == 0 && !isEnemy;
 		
 		// Abs makes a negative power damage the unit too. For example, hp 2 hit by 3 gives -1.
 		hp -= Mathf.Abs(power);
@@ -459,7 +459,7 @@ public class Gun : MonoBehaviour
 			
 			// hp < 0 needs a hit that overshoots. A knocked-out player hit for 1 goes from 0 to -1
 			// and is destroyed.
-			if ((isEnemy || (!isEnemy && isConflictingPlayer && hp < 0)) && !isDrone) // Enemies or miners die totally.
+			if ((isEnemy || (!isEnemy && wasKnockedOut && hp < 0)) && !isDrone) // Enemies or miners die totally.
 			{
 				b.CreateGunHitParticles(30);
 				

@@ -131,17 +131,17 @@ public class GunUtils : MonoBehaviour
 	public Gun GetClosestPlayer(Gun source) {
 		int count = guns.Count;
 		Gun g;
-		List<GameObject> tmp = new List<GameObject>();
+		List<GameObject> players = new List<GameObject>();
 		for(int i=0; i<count; i++) {
 			g = guns[i];
 			
 			if (g.isPlayer)
-				tmp.Add(g.gameObject);
+				players.Add(g.gameObject);
 		}
 		
 		// Orders player guns by squared distance to source; the list must hold at least one player
-		// gun, or tmp[0] throws.
-		tmp.Sort(delegate (GameObject a, GameObject b) {
+		// gun, or players[0] throws.
+		players.Sort(delegate (GameObject a, GameObject b) {
 			Vector3 cDistA = a.transform.position - source.transform.position;
 			Vector3 cDistB = b.transform.position - source.transform.position;
 			
@@ -155,7 +155,7 @@ public class GunUtils : MonoBehaviour
 			return 0;
 		});
 		
-		return tmp[0].GetComponent<Gun>();
+		return players[0].GetComponent<Gun>();
 	}
 	
 	public void AdjustAims() {
@@ -185,13 +185,13 @@ public class GunUtils : MonoBehaviour
 	public bool IsGunTeamAlive() {
 		int cc = guns.Count;
 		Gun g;
-		int nc = 0;
+		int numPlayers = 0;
 		for (int i=0; i<cc; i++) {
 			g = guns[i];
 			if (g.isPlayer)
-				nc++;
+				numPlayers++;
 		}
-		return nc > 0;
+		return numPlayers > 0;
 	}
 	
 	public Gun FindByLabel(string label) {
@@ -213,7 +213,7 @@ public class GunUtils : MonoBehaviour
 		Gun g;
 		for (int i=0; i<cc; i++) {
 			g = guns[i];
-			if (!g.isEnemy && isRreadyForAction(g)) {
+			if (!g.isEnemy && isReadyForAction(g)) {
 				g.ActivateInfos(true);
 			}
 		}
@@ -291,9 +291,9 @@ public class GunUtils : MonoBehaviour
 		// The old current gun's trajectory is redrawn after current changes, so it redraws against
 		// the new selection.
 		if (current != null && current != g) {
-			Gun t = current;
+			Gun previous = current;
 			current = g;
-			t.DrawTrajectory(false);
+			previous.DrawTrajectory(false);
 		}
 		
 		current = g;
@@ -369,7 +369,7 @@ public class GunUtils : MonoBehaviour
 		return current != null;
 	}
 	
-	public bool isRreadyForAction(Gun g) {
+	public bool isReadyForAction(Gun g) {
 		return !g.isSwimming && !g.inPrison && g.active && g.action != CHAR_ACTION.OFF;
 	}
 	
@@ -392,7 +392,7 @@ public class GunUtils : MonoBehaviour
 		Gun g = current;
 		// Only guns that are ready for action and not at angle id 0 fire; the bullet spawns at the
 		// offset (0.5, -0.5) from the gun's position.
-		if (isRreadyForAction(g) && g.GetAngleID() != 0)
+		if (isReadyForAction(g) && g.GetAngleID() != 0)
 		{
 			GameObject go = (GameObject)Instantiate(Resources.Load("Bullet"));
 			go.transform.parent = BlockField.BF.transform;
@@ -480,7 +480,7 @@ public class GunUtils : MonoBehaviour
 		if (guns.Count > 0 && shotGunsLeft < gc) {
 			while (shotGunsLeft < gc) {
 				ret = guns[shotGunsLeft++];
-				if (isRreadyForAction(ret)) {
+				if (isReadyForAction(ret)) {
 					return ret;
 				}
 			}
@@ -513,12 +513,12 @@ public class GunUtils : MonoBehaviour
 		return false;
 	}
 	
-	static System.Comparison<Gun> fx = delegate(Gun g1, Gun g2) {
+	static System.Comparison<Gun> compareGX = delegate(Gun g1, Gun g2) {
 		return g1.GetGX().CompareTo(g2.GetGX());
 	};
 	
 	public void SortGunOrder() {
-		guns.Sort(fx);
+		guns.Sort(compareGX);
 	}
 	
 	public bool UpdateGunPos(GUN_UPDATE mode) {

@@ -128,8 +128,8 @@ public class Gunchar : MonoBehaviour
 		g.trajectoryColor = "ffffff";
 		
 		// Row 2 of an 8-wide sheet: the blink uses frames 17 and 18 alternately.
-		int a = 2 * SPRITE_SIZE + 1;
-		ANI_BLINK = eyes.AddAnim( new int[] { a + 1, a, a + 1, a }, 0.1f, false );
+		int eyeFrame = 2 * SPRITE_SIZE + 1;
+		ANI_BLINK = eyes.AddAnim( new int[] { eyeFrame + 1, eyeFrame, eyeFrame + 1, eyeFrame }, 0.1f, false );
 		StartCoroutine( "Blink" );
 		ANI_RUN_L = shoesFront.AddAnim( new int[] { 18, 19, 20, 18, 19, 20 }, 0.05f, true );
 		ANI_RUN_R = shoesBack.AddAnim( new int[] { 20, 18, 19, 20, 19, 18 }, 0.05f, true );

@@ -79,8 +79,8 @@ public class Smoke : MonoBehaviour
 		transform.position = pos;
 		
 		// The scale factor is between 0.7 and 1.0 of size. Random.value+0.7 above 1 is clamped.
-		float n = Mathf.Min((Random.value+0.7f),1.0f)*size;
-		transform.localScale = new Vector3(n, n, 1);
+		float scale = Mathf.Min((Random.value+0.7f),1.0f)*size;
+		transform.localScale = new Vector3(scale, scale, 1);
 		
 		Block.Colorize(gameObject, new Color(1, 1, 1, 1));
 		// The int Range(1,5) gives 1 to 4, so with up=800 the rise is 0.00125 to 0.005 per step.

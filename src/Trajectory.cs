@@ -31,7 +31,7 @@ public class Trajectory : MonoBehaviour
 			var fvel = vel;
 			var fakePos = transform.position;
 
-			int cnt = 2550; // max trajectory length
+			int stepsLeft = 2550; // max trajectory length
 			// With the default 0.02 s fixed step this gives one dot per step. If the step is
 			// larger than 0.04 s the interval rounds to 0, ++cIV never equals it, and no dots are
 			// drawn.
@@ -80,7 +80,7 @@ public class Trajectory : MonoBehaviour
 			
 			var alpha = pColor.a;
 
-			while (!finish && cnt-- > 0 && BlockField.IsInViewPos(fakePos))
+			while (!finish && stepsLeft-- > 0 && BlockField.IsInViewPos(fakePos))
 			{
 				fvel += Bullet.G * Time.fixedDeltaTime;
 				fakePos += fvel * Time.fixedDeltaTime;
