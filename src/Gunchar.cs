@@ -409,7 +409,7 @@ public class Gunchar : MonoBehaviour
 	{
 		breathing = false;
 		
-		Vector3 p = GunUtils.I.GetVelocityFromGun( g, 0 );
+		Vector3 vel = GunUtils.I.GetVelocityFromGun( g, 0 );
 		SetEyeFrame( FRAME_EYES.OFF );
 		SetBodyStartPos();
 		
@@ -420,7 +420,7 @@ public class Gunchar : MonoBehaviour
 		GO.transform.Rotate( Vector3.forward, angle );
 		
 		// Recoil pushes the body against the shot direction, scaled down by 150.
-		iTween.MoveBy(  body.gameObject, iTween.Hash ( "amount", ( p / 150 ) * -1, "time", 0.1f, "isLocal", true, "easetype", "easeOutQuad", "oncomplete", "ShootFinishAni", 
+		iTween.MoveBy(  body.gameObject, iTween.Hash ( "amount", ( vel / 150 ) * -1, "time", 0.1f, "isLocal", true, "easetype", "easeOutQuad", "oncomplete", "ShootFinishAni", 
 		"oncompletetarget", gameObject) );
 	} 
 	public void ShootFinishAni()
