@@ -79,9 +79,6 @@ public class Gun : MonoBehaviour
 		// Terrain checks depend on this flag, so a unit block is never treated as ground.
 		b = GetComponent<Block>();
 		b.isTerrain = false;
-		Component[] c = this.gameObject.GetComponents<Component>();
-		Component cLast = c[c.Length-1];
-		string solverType = cLast.GetType().FullName;
 		
 		main = transform.FindChild("Main").gameObject;
 		
@@ -286,7 +283,7 @@ public class Gun : MonoBehaviour
 	
 	public int GetAngle()
 	{
-		return (int)GunUtils.I.gunAngles[angleID];
+		return GunUtils.I.gunAngles[angleID];
 	}
 
 	// Set index of the current angle.
@@ -436,7 +433,7 @@ public class Gun : MonoBehaviour
 	{
 		// Evaluated before damage is applied: a non-enemy that is already at 0 hp is knocked out,
 		// and one more hit kills it for good.
-		bool isConflictingPlayer = hp == 0 && !isEnemy;
+		bool wasKnockedOut = hp == 0 && !isEnemy;
 		
 		// Abs makes a negative power damage the unit too. For example, hp 2 hit by 3 gives -1.
 		hp -= Mathf.Abs(power);
@@ -462,7 +459,7 @@ public class Gun : MonoBehaviour
 			
 			// hp < 0 needs a hit that overshoots. A knocked-out player hit for 1 goes from 0 to -1
 			// and is destroyed.
-			if ((isEnemy || (!isEnemy && isConflictingPlayer && hp < 0)) && !isDrone) // Enemies or miners die totally.
+			if ((isEnemy || (!isEnemy && wasKnockedOut && hp < 0)) && !isDrone) // Enemies or miners die totally.
 			{
 				b.CreateGunHitParticles(30);
 				
@@ -482,8 +479,8 @@ public class Gun : MonoBehaviour
 					
 					for (int i = 0; i < numLoot;i++) {
 						// Each drop has an even chance of being item type 2 or item type 3.
-						if (UnityEngine.Random.value > 0.5f) itemType = 2;
-						else itemType = 3;
+						if (UnityEngine.Random.value > 0.5f) itemType = (int)ITEM.AMMO;
+						else itemType = (int)ITEM.ARMOR;
 						
 						Item.Create(itemType, GetGX(), GetGY(), BlockField.BF.gameObject, true);
 					}
@@ -835,11 +832,6 @@ public class Gun : MonoBehaviour
 	{
 		GameObject sweatObj = (GameObject)Instantiate(Resources.Load("SweatParticle"));
 		
-		Vector3  vThisPosition = this.transform.position;
-			vThisPosition.x += 0.5f;
-			vThisPosition.y -= 0.5f;
-
-
 		sweatObj.transform.parent = transform;
 		sweatObj.transform.position = new Vector3(0, 0, 0);
 		sweatObj.transform.localPosition = new Vector3(0.5f, 0, 0.0f);

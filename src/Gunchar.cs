@@ -128,8 +128,8 @@ public class Gunchar : MonoBehaviour
 		g.trajectoryColor = "ffffff";
 		
 		// Row 2 of an 8-wide sheet: the blink uses frames 17 and 18 alternately.
-		int a = 2 * SPRITE_SIZE + 1;
-		ANI_BLINK = eyes.AddAnim( new int[] { a + 1, a, a + 1, a }, 0.1f, false );
+		int eyeFrame = 2 * SPRITE_SIZE + 1;
+		ANI_BLINK = eyes.AddAnim( new int[] { eyeFrame + 1, eyeFrame, eyeFrame + 1, eyeFrame }, 0.1f, false );
 		StartCoroutine( "Blink" );
 		ANI_RUN_L = shoesFront.AddAnim( new int[] { 18, 19, 20, 18, 19, 20 }, 0.05f, true );
 		ANI_RUN_R = shoesBack.AddAnim( new int[] { 20, 18, 19, 20, 19, 18 }, 0.05f, true );
@@ -325,9 +325,6 @@ public class Gunchar : MonoBehaviour
 	{
 		g.busy = true;
 		int diff = b.GetOGY() - GetGY();
-		Vector3 p = transform.localPosition;
-		p.x = 0;
-		p.y = diff * BlockField.BLOCK_SIZE;
 		
 		// Main is first offset by the height difference to the old grid row, so the sprite starts
 		// where it stood while the block has already moved; the tween then carries it up to
@@ -412,7 +409,7 @@ public class Gunchar : MonoBehaviour
 	{
 		breathing = false;
 		
-		Vector3 p = GunUtils.I.GetVelocityFromGun( g, 0 );
+		Vector3 vel = GunUtils.I.GetVelocityFromGun( g, 0 );
 		SetEyeFrame( FRAME_EYES.OFF );
 		SetBodyStartPos();
 		
@@ -423,7 +420,7 @@ public class Gunchar : MonoBehaviour
 		GO.transform.Rotate( Vector3.forward, angle );
 		
 		// Recoil pushes the body against the shot direction, scaled down by 150.
-		iTween.MoveBy(  body.gameObject, iTween.Hash ( "amount", ( p / 150 ) * -1, "time", 0.1f, "isLocal", true, "easetype", "easeOutQuad", "oncomplete", "ShootFinishAni", 
+		iTween.MoveBy(  body.gameObject, iTween.Hash ( "amount", ( vel / 150 ) * -1, "time", 0.1f, "isLocal", true, "easetype", "easeOutQuad", "oncomplete", "ShootFinishAni", 
 		"oncompletetarget", gameObject) );
 	} 
 	public void ShootFinishAni()
@@ -508,13 +505,13 @@ public class Gunchar : MonoBehaviour
             // moving until the coroutine is stopped.
             if (this.talkCnt-- <= 0)
             {
-                body.SetFrame(0, bodyFrame);
+                body.SetFrame((int)FRAME_ROW.BODY, bodyFrame);
                 StopCoroutine("Speak");
             }
-            else if (body.GetFrameRow() == 0)
-                body.SetFrame(1, bodyFrame);
+            else if (body.GetFrameRow() == (int)FRAME_ROW.BODY)
+                body.SetFrame((int)FRAME_ROW.TALK, bodyFrame);
             else
-                body.SetFrame(0, bodyFrame);
+                body.SetFrame((int)FRAME_ROW.BODY, bodyFrame);
             yield return new WaitForSeconds(0.13f);
         }
 	}
@@ -558,7 +555,7 @@ public class Gunchar : MonoBehaviour
 	public void StartCarryAni()
 	{
 		SetEyeFrame( FRAME_EYES.CARRY );
-		body.SetFrameNum( 8 );
+		body.SetFrameNum( (int)FRAME_BODY.CARRY );
 		SetShoeFrame( FRAME_SHOES.CARRY );
 		SetBodyStartPos();
 	}
@@ -684,23 +681,23 @@ public class Gunchar : MonoBehaviour
 	
 	private void SetBodyFrame( int frame )
 	{
-		body.SetFrame( 0, frame );
+		body.SetFrame( (int)FRAME_ROW.BODY, frame );
 	}
 	private void SetBodyFrame( FRAME_BODY label )
 	{
-		body.SetFrame( 0, (int)label );
+		body.SetFrame( (int)FRAME_ROW.BODY, (int)label );
 	}
 	public void SetEyeFrame( FRAME_EYES label )
 	{
-		eyes.SetFrame( 2, (int)label );
+		eyes.SetFrame( (int)FRAME_ROW.EYES, (int)label );
 	}
 	/// <summary>
 	/// Front and back shoes use rows 3 and 4 with the same column, so one label sets both feet.
 	/// </summary>
 	public void SetShoeFrame( FRAME_SHOES label )
 	{
-		shoesFront.SetFrame( 3, (int)label );
-		shoesBack.SetFrame( 4, (int)label );
+		shoesFront.SetFrame( (int)FRAME_ROW.SHOES_FRONT, (int)label );
+		shoesBack.SetFrame( (int)FRAME_ROW.SHOES_BACK, (int)label );
 	}
 
 	#endregion

@@ -9,7 +9,6 @@ using UnityEngine;
 /// </summary>
 public class Shake : MonoBehaviour
 {
-    // Fields
     public float shake = 0.2f;
     public float shakeDecay = 0.01f;
     public float shakeMax = 100f;
@@ -19,17 +18,11 @@ public class Shake : MonoBehaviour
     private Vector3 originalPos;
     private Vector3 shakingPos;
 
-    public Shake()
-    {
-        
-    }
-
-    // Methods
     public static Shake Create(GameObject go, SHAKE_TYPE type = SHAKE_TYPE.TWO_D)
     {
         // AddComponent runs Awake straight away, but Start only runs later. Fields set here are
         // therefore in place before the shake begins.
-        Shake shake = (Shake)go.AddComponent<Shake>();
+        Shake shake = go.AddComponent<Shake>();
         shake.type = type;
         return shake;
     }
@@ -40,7 +33,7 @@ public class Shake : MonoBehaviour
     /// </summary>
     public static Shake Create(GameObject go, float shake, float shakeDecay, SHAKE_TYPE type = SHAKE_TYPE.TWO_D, float shakeMax = 100f)
     {
-        Shake customShake = (Shake)go.AddComponent<Shake>();
+        Shake customShake = go.AddComponent<Shake>();
         customShake.type = type;
         customShake.shake = shake;
         customShake.shakeDecay = shakeDecay;
