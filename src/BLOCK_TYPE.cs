@@ -2,7 +2,7 @@
 public enum BLOCK_TYPE : int
 {
 	/// <summary>
-	/// The value is also the tilesheet frame, as the file's own note says.
+	/// The value is also the tilesheet frame.
 	/// </summary>
 	NONE		= 0,
 	STANDARD	= 1,

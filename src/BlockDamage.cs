@@ -2,10 +2,6 @@ using UnityEngine;
 
 public class BlockDamage : MonoBehaviour {
 
-	public BlockDamage(){
-		
-	}
-	
 	public void SetFrame( int frame )
 	{
 		Spritemap s = GetComponent<Spritemap>();

@@ -5,10 +5,6 @@ public class BlockDeco : MonoBehaviour {
 
 
 	
-	public BlockDeco(){
-		
-	}
-
 	public static int COUNT = 8;
 	public static int DECO_WIDTH = 12;
 	

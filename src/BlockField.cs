@@ -20,7 +20,6 @@ public class Cell {
 
 	public GameObject block;
 	
-	// Constructor
 	public Cell(){
 		Clear();
 		tmpPillowed = PILLOWED.UNKNOWN;

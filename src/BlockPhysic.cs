@@ -9,8 +9,6 @@ public class BlockPhysic : MonoBehaviour {
     public int unpillowedBlocks;
     public bool reqPillowing;
     
-    public BlockPhysic() {}
-
     public void RequestPillowing(){
         reqPillowing = true;
     }

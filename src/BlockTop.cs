@@ -19,8 +19,6 @@ public class BlockTop : MonoBehaviour {
     private int[] offsets = {0, 1, 4, 7, 8, 9};
     private static int lastDeco;
 
-    public BlockTop() {}
-
     private void Start () {
         Spritemap spritemap = GetComponent<Spritemap>();
         

@@ -8,13 +8,11 @@ using UnityEngine;
 [ExecuteInEditMode]
 public class VertHandler : MonoBehaviour
 {
-    // Fields
     private Mesh mesh;
     private Vector3[] verts;
     private Vector3 vertPos;
     private GameObject[] handles;
 
-    // Methods
     private void OnEnable()
     {
         // Reading .mesh gives this filter its own mesh instance, so edits do not reach the shared
