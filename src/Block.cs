@@ -352,7 +352,7 @@ public class Block : MonoBehaviour {
 		
 		// Emits 15 particles per second per count, so a count of 4 gives 60.
 		ps.emissionRate = cnt*15;
-		ps.startColor = (Color)c;	
+		ps.startColor = c;	
 		ps.startSize = Mathf.Max(Random.value, 0.2f);
 		
 		// Each particle object is destroyed after two seconds whatever its settings.

@@ -68,7 +68,6 @@ public class BlockTreeDeco : MonoBehaviour
         // side -1 or 1 shifts the decoration one block to the left or right.
         transform.localPosition = new Vector3(side, 0, BlockField.GetLayer(LAYER.TOP));
         
-        DECO_TYPE _decoType = BlockLevel.decoType;
         int firstframe = 1;
         int framenum_add = 0;
         if ( side == 1 )

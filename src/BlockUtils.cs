@@ -31,7 +31,7 @@ public class BlockUtils : MonoBehaviour {
 		int tries = 20;
 		
 		while(r) {
-			if(BlockField.IsInViewXY((int) target.x, (int) target.y) && (int) BlockLevel.GetCell((int) target.x, (int) target.y).type == (int) BLOCK_TYPE.EMPTY)
+			if(BlockField.IsInViewXY((int) target.x, (int) target.y) && BlockLevel.GetCell((int) target.x, (int) target.y).type == BLOCK_TYPE.EMPTY)
 				return target;
 			
 			idx = Random.Range(0, steps.GetLength(0));

@@ -51,8 +51,7 @@ public class DropBlock:MonoBehaviour
 		db.tileID=tileID;
 		db.isItem=true;
 		o.renderer.enabled=false;
-		Block b=o.GetComponent<Block>();
-		return b;
+		return o.GetComponent<Block>();
 		
 	}
 	
@@ -66,8 +65,7 @@ public class DropBlock:MonoBehaviour
 		db.shape=shape;
 		db.orgShape=shape;
 		o.renderer.enabled=false;
-		Block b=o.GetComponent<Block>();
-		return b;
+		return o.GetComponent<Block>();
 	}
 	
 	public BLOCK_TYPE GetBlockType()

@@ -20,11 +20,9 @@ public class VertHandler : MonoBehaviour
         this.mesh = base.GetComponent<MeshFilter>().mesh;
         this.verts = this.mesh.vertices;
         this.handles = new GameObject[this.verts.Length];
-        Vector3[] array = this.verts;
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < this.verts.Length; i++)
         {
-            Vector3 item = array[i];
-            this.vertPos = base.transform.TransformPoint(item);
+            this.vertPos = base.transform.TransformPoint(this.verts[i]);
             GameObject gameObject = new GameObject("handle");
             gameObject.transform.position = this.vertPos;
             // Parenting keeps the world position, so localPosition equals the original vertex
@@ -38,13 +36,10 @@ public class VertHandler : MonoBehaviour
 
     private void OnDisable()
     {
-        GameObject[] array = this.handles;
-        GameObject[] array2 = array;
-        for (int i = 0; i < array2.Length; i++)
+        for (int i = 0; i < this.handles.Length; i++)
         {
-            GameObject obj2 = array2[i];
             // DestroyImmediate is required in edit mode. This removes this object's handles.
-            UnityEngine.Object.DestroyImmediate(obj2);
+            UnityEngine.Object.DestroyImmediate(this.handles[i]);
         }
     }
 
