@@ -173,7 +173,7 @@ public class Block : MonoBehaviour {
             }
 
 			// hp 99 and 88 are never reduced by power; 88 can only be cleared by a TNT hit.
-			if( hp!= 99 && hp != 88 )
+			if( hp!= (int)HP_TYPE.SOLID && hp != (int)HP_TYPE.TOUGH )
 			{
 				hp -= power;
 				// Clamped at 0, so a hit stronger than the remaining hp never leaves a negative
@@ -181,7 +181,7 @@ public class Block : MonoBehaviour {
 				hp = Mathf.Max( hp, 0 );
 			}
 
-			if (hp == 88 && isTNT)
+			if (hp == (int)HP_TYPE.TOUGH && isTNT)
 			{
 				hp = 0;
 			}
@@ -191,10 +191,10 @@ public class Block : MonoBehaviour {
 			{
 				SoundManager.I.PlaySound( SOUND_ID.Block, SOUND_ID.Block_vol );
 				
-				if (this.tileID == 138){
+				if (this.tileID == (int)FRAME.TNT){
 					//TNT
 					this.GetComponent<TerrainBlock>().IgniteTNT();
-				}else if (this.tileID == 139){
+				}else if (this.tileID == (int)FRAME.FUSE){
 					//Fuse
 					this.GetComponent<TerrainBlock>().IgniteFuse();
 				}else{		
@@ -228,15 +228,15 @@ public class Block : MonoBehaviour {
 					// CHECK IF THE LAVA/WATER IS ON THE SURFACE OF THE MAP
 					// if yes change graphics
 					Cell cell_above = BlockLevel.GetCell( this.gx, this.gy+1 );
-					if( cell_above.type==BLOCK_TYPE.LIQUID && cell_above.tileID == 74){
+					if( cell_above.type==BLOCK_TYPE.LIQUID && cell_above.tileID == (int)FRAME.WATER_DEEP){
 
-						cell_above.tileID = 73; //becomes surface
+						cell_above.tileID = (int)FRAME.WATER_TOP; //becomes surface
 						cell_above.block.GetComponent<TerrainBlock>().StartWaterTopAni();
 					}
 					
 				}
 				
-				if( hp != 99 && hp != 88 )
+				if( hp != (int)HP_TYPE.SOLID && hp != (int)HP_TYPE.TOUGH )
 				{
 					
 					if( damage != null ){
@@ -256,7 +256,7 @@ public class Block : MonoBehaviour {
 					}
 
 					//damage mesh animation
-					if (tileID == 140 ){
+					if (tileID == (int)FRAME.SHIP ){
 						GetComponent<TerrainBlock>().ShowShipDamage();
 					}
 

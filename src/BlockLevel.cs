@@ -165,19 +165,19 @@ public class BlockLevel : MonoBehaviour {
 				
 				switch (id) 
 				{
-					case 13:
+					case (int)FRAME.GUN:
 						cell.gunInitObj.charType = CHAR_TYPE.GUNCHAR;
 						break;
-					case 16:
+					case (int)FRAME.GUNDIAN:
 						cell.gunInitObj.charType = CHAR_TYPE.GUNDIAN;
 						break;
-					case 48:
+					case (int)FRAME.DRONE:
 						cell.gunInitObj.charType = CHAR_TYPE.DRONE;
 						break;
-					case 64:
+					case (int)FRAME.WUTZI:
 						cell.gunInitObj.charType = CHAR_TYPE.WUTZI;
 						break;
-					case 80:
+					case (int)FRAME.CLEANBOT:
 						cell.gunInitObj.charType = CHAR_TYPE.CLEANBOT;
 						break;
 				}
@@ -444,7 +444,7 @@ public class BlockLevel : MonoBehaviour {
 				Cell cell = GetNewMapCellAt(x, y);
 				grid[x, gridHeight-1-y] = cell;
 				
-				if (grid[x, gridHeight-1-y].type == 0) {
+				if (grid[x, gridHeight-1-y].type == BLOCK_TYPE.NONE) {
 					if (GetNewGunCellAt(x, y) != null) {
 						grid[x, gridHeight-1-y] = GetNewGunCellAt(x, y);
 					}

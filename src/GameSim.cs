@@ -292,10 +292,10 @@ public class GameSim : MonoBehaviour
 			if (itemBarBlock.isItem == true) 
 			{
 				blockType = BLOCK_TYPE.ITEM;
-				if (blockID == 4){ blockID = 138; blockType = BlockLevel.GetTypeInfo(blockID).type;}
-				else if (blockID == 17){ blockID = 139; blockType = BlockLevel.GetTypeInfo(blockID).type; 
+				if (blockID == (int)ITEM.TNT){ blockID = (int)FRAME.TNT; blockType = BlockLevel.GetTypeInfo(blockID).type;}
+				else if (blockID == (int)ITEM.FUSE){ blockID = (int)FRAME.FUSE; blockType = BlockLevel.GetTypeInfo(blockID).type; 
          hard = TerrainBlock.CalculateVariationAndShade(BlockField.GetNextShape(), blockID);}
-				else if (blockID == 6){ blockID = 15; blockType = BlockLevel.GetTypeInfo(blockID).type; } 
+				else if (blockID == (int)ITEM.CONTAINER){ blockID = (int)FRAME.CONTAINER; blockType = BlockLevel.GetTypeInfo(blockID).type; } 
 				else {blockCreation = false; blockField.AddNewBlock (DropBlock.CreateItem(blockID, 1, 1));
 					blockField.AddGhostBlock (DropBlock.CreateItem(blockID, 1, 1));}
 			} else 

@@ -180,7 +180,7 @@ public class TerrainBlock : MonoBehaviour
 
 			if (c.type == BLOCK_TYPE.STANDARD)
 			{
-				if (c.tileID == 139)
+				if (c.tileID == (int)FRAME.FUSE)
 				{
 					if (c.block != null)
 					{
@@ -188,7 +188,7 @@ public class TerrainBlock : MonoBehaviour
 					}
 				}
 
-				else if (c.tileID == 138)
+				else if (c.tileID == (int)FRAME.TNT)
 				{
 					if (c.block != null)
 					{
@@ -327,7 +327,7 @@ public class TerrainBlock : MonoBehaviour
 			}
 		}
 
-		if (!b.isBG && b.tileID == 68)
+		if (!b.isBG && b.tileID == (int)FRAME.TREE)
 		{
 			BlockTreeDeco.Create(b);
 		}
@@ -335,7 +335,7 @@ public class TerrainBlock : MonoBehaviour
 
 		// animation
 
-		if (b.tileID == 138 || b.tileID == 139)
+		if (b.tileID == (int)FRAME.TNT || b.tileID == (int)FRAME.FUSE)
 		{
 			int firstFrame = b.tileID + b.variations;
 			// The red glow frame sits one atlas row of 16 per type variation below the normal
@@ -344,19 +344,19 @@ public class TerrainBlock : MonoBehaviour
 
 			// TNT blinks four times at 0.1 s per frame and the fuse blinks more briefly at 0.06 s;
 			// neither loops, so the spritemap callback fires once at the end.
-			if (b.tileID == 138)
+			if (b.tileID == (int)FRAME.TNT)
 			{
 				float delay = 0.1f;
 				ANI_ACTION_ID = b.spritemap.AddAnim(new int[] { firstFrame, redFrame, firstFrame, redFrame, firstFrame, redFrame, firstFrame, redFrame }, delay, false);
 			}
 			
-			else if (b.tileID == 139)
+			else if (b.tileID == (int)FRAME.FUSE)
 			{
 				ANI_ACTION_ID = b.spritemap.AddAnim(new int[] { firstFrame, redFrame, firstFrame, redFrame, firstFrame }, 0.06f, false);
 			}
 		}
 
-		else if (b.tileID == 73 || b.tileID == 74)
+		else if (b.tileID == (int)FRAME.WATER_TOP || b.tileID == (int)FRAME.WATER_DEEP)
 		{
 			{
 				var v = transform.position;
@@ -366,10 +366,10 @@ public class TerrainBlock : MonoBehaviour
 
 			// Water frames are fixed at 73, 89 and 105 whatever the tile, and only surface tile 73
 			// starts animating right away.
-			int firstFrame = 73;
+			int firstFrame = (int)FRAME.WATER_TOP;
 			ANI_ACTION_ID = b.spritemap.AddAnim(new int[] { firstFrame, firstFrame + 16, firstFrame + 32 }, 0.2f, true);
 
-			if (b.tileID == 73)
+			if (b.tileID == (int)FRAME.WATER_TOP)
 			{
 				StartWaterTopAni();
 			}
