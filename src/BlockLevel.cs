@@ -50,9 +50,9 @@ public class BlockLevel : MonoBehaviour {
 		return grid[block.GetGX()+offsetX, block.GetGY()+offsetY].type;
 	}
 	public static void InitTileInfos () {
-		TextAsset csvFile = (TextAsset)Resources.Load("Maps/tiles", typeof(TextAsset));
+		TextAsset tilesFile = (TextAsset)Resources.Load("Maps/tiles", typeof(TextAsset));
 		XMLParser xml = new XMLParser();
-		XMLNode tileXML = xml.Parse(csvFile.text);
+		XMLNode tileXML = xml.Parse(tilesFile.text);
 		
 		int tileCount = tileXML.GetNodeList("tileset>0>tile").Count;
 		tileInfo = new TileInfo[256];
@@ -186,8 +186,8 @@ public class BlockLevel : MonoBehaviour {
 				for (int p = 0; p < props; ++p)
 				{
 					string val = gunsXML.GetValue ("object>"+i+">properties>0>property>" + p + ">@value");
-					var temp = gunsXML.GetValue("object>"+i+">properties>0>property>" + p + ">@name");
-					switch (temp)
+					var propName = gunsXML.GetValue("object>"+i+">properties>0>property>" + p + ">@name");
+					switch (propName)
 					{
 						case "prison": cell.gunInitObj.inPrison = true; break;
 						case "hp": cell.gunInitObj.hp = 1+int.Parse(val); break;

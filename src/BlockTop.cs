@@ -34,7 +34,7 @@ public class BlockTop : MonoBehaviour {
             // step through the 8 variants in turn.
             if ( lastDeco == DECO_COUNT ) lastDeco = 0;
 
-            int rnd = lastDeco++;
+            int variant = lastDeco++;
             DECO_TYPE _decoType = BlockLevel.decoType;
 
             // Deco cave inside a cave
@@ -42,9 +42,9 @@ public class BlockTop : MonoBehaviour {
                 _decoType = DECO_TYPE.CAVE;
 
             transform.localPosition = new Vector3(0, 1, BlockField.GetLayer(LAYER.BLOCKBOTTOM));
-            // The -1 and +1 cancel: frame = rnd * 12 + offsets[type]. For example, rnd 2 with
+            // The -1 and +1 cancel: frame = variant * 12 + offsets[type]. For example, variant 2 with
             // offset 4 gives frame 28.
-            int frameNum = rnd * SPRITE_WIDTH + (offsets[(int)_decoType] - 1) + 1;
+            int frameNum = variant * SPRITE_WIDTH + (offsets[(int)_decoType] - 1) + 1;
             spritemap.SetFrameNum(frameNum);
             
             if ( _decoType == DECO_TYPE.WOODLAND || _decoType == DECO_TYPE.JUNGLE ) {

@@ -22,7 +22,7 @@ public class BlockUtils : MonoBehaviour {
 	/// are possible, so a free neighbour can still be missed.
 	/// </summary>
 	public static Vector2 GetFreeRandomPos(Vector2 startPos) {
-		bool r = true;
+		bool searching = true;
 		int[,] steps = new int[,] { {0, -1}, {0, 1}, {-1, 0}, {1, 0}};
 		
 		int idx = Random.Range(0, steps.GetLength(0));
@@ -30,7 +30,7 @@ public class BlockUtils : MonoBehaviour {
 		Vector2 target = new Vector2(startPos.x+steps[idx, 0], startPos.y+steps[idx, 1]);
 		int tries = 20;
 		
-		while(r) {
+		while(searching) {
 			if(BlockField.IsInViewXY((int) target.x, (int) target.y) && BlockLevel.GetCell((int) target.x, (int) target.y).type == BLOCK_TYPE.EMPTY)
 				return target;
 			
@@ -39,7 +39,7 @@ public class BlockUtils : MonoBehaviour {
 			target = new Vector2(startPos.x+steps[idx, 0], startPos.y+steps[idx, 1]);
 			
 			if((--tries) <= 0)
-				r = false;
+				searching = false;
 		}
 		
 		//No possibility found

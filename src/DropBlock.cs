@@ -37,8 +37,8 @@ public class DropBlock:MonoBehaviour
 		if (extShape.Length<=3) {
 			return 1;
 		} else {
-			string variationString=extShape.Substring(0,extShape.Length-3);
-			return int.Parse(variationString)/10f;
+			string shadeString=extShape.Substring(0,extShape.Length-3);
+			return int.Parse(shadeString)/10f;
 		}
 	}
 	
@@ -190,16 +190,16 @@ public class DropBlock:MonoBehaviour
 	
 	public void UpdateItem()
 	{
-		Block i=Item.Create(tileID, 0, 0, gameObject, false);
-		i.isDropping=true;
-		i.GetComponent<Item>().isGhost=isGhost;
+		Block item=Item.Create(tileID, 0, 0, gameObject, false);
+		item.isDropping=true;
+		item.GetComponent<Item>().isGhost=isGhost;
 	}
 	
 	public void UpdateBlocks()
 	{
 		// Rebuilds all child blocks from the current shape. Children are destroyed back to front.
-		int cnt7=transform.childCount;
-		for (int i=cnt7-1;i>=0;i--) {
+		int count=transform.childCount;
+		for (int i=count-1;i>=0;i--) {
 			Destroy(transform.GetChild(i).gameObject);
 		}
 		int variation=0;
@@ -209,12 +209,12 @@ public class DropBlock:MonoBehaviour
 			{
 				if (shape[x][y]>=1) {
 					variation=GetVariationFromShape(shape[x][y]);
-					Block db=TerrainBlock.Create(type,tileID,x,y,gameObject);
-					db.isDropping=true;
-					db.variations=variation;
-					db.shade=GetShadeFromShape(shape[x][y]);
-					db.GetComponent<TerrainBlock>().isGhost=isGhost;
-					db.GetComponent<TerrainBlock>().forceAlpha=true;
+					Block block=TerrainBlock.Create(type,tileID,x,y,gameObject);
+					block.isDropping=true;
+					block.variations=variation;
+					block.shade=GetShadeFromShape(shape[x][y]);
+					block.GetComponent<TerrainBlock>().isGhost=isGhost;
+					block.GetComponent<TerrainBlock>().forceAlpha=true;
 				}
 			}
 		}

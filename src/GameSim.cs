@@ -285,7 +285,7 @@ public class GameSim : MonoBehaviour
 			bool blockCreation = true;
 			int blockID = itemBarBlock.tileID; 
 			BLOCK_TYPE blockType = BLOCK_TYPE.HALF;
-			int[][] hard = new  int[][]{new int[]{1}};
+			int[][] shape = new  int[][]{new int[]{1}};
 			// Some item ids are swapped for field block ids and dropped as ordinary blocks. All
 			// other items are dropped as items, and blockCreation is cleared so that no second
 			// block is created.
@@ -294,17 +294,17 @@ public class GameSim : MonoBehaviour
 				blockType = BLOCK_TYPE.ITEM;
 				if (blockID == (int)ITEM.TNT){ blockID = (int)FRAME.TNT; blockType = BlockLevel.GetTypeInfo(blockID).type;}
 				else if (blockID == (int)ITEM.FUSE){ blockID = (int)FRAME.FUSE; blockType = BlockLevel.GetTypeInfo(blockID).type; 
-         hard = TerrainBlock.CalculateVariationAndShade(BlockField.GetNextShape(), blockID);}
+         shape = TerrainBlock.CalculateVariationAndShade(BlockField.GetNextShape(), blockID);}
 				else if (blockID == (int)ITEM.CONTAINER){ blockID = (int)FRAME.CONTAINER; blockType = BlockLevel.GetTypeInfo(blockID).type; } 
 				else {blockCreation = false; blockField.AddNewBlock (DropBlock.CreateItem(blockID, 1, 1));
 					blockField.AddGhostBlock (DropBlock.CreateItem(blockID, 1, 1));}
 			} else 
-			{blockType = BlockLevel.GetTypeInfo(blockID).type; hard = itemBarBlock.shape;}
+			{blockType = BlockLevel.GetTypeInfo(blockID).type; shape = itemBarBlock.shape;}
 
     		if (blockCreation == true)
 			{
-				blockField.AddNewBlock (DropBlock.CreateBlock(blockType, blockID, hard, 1, 1));
-				blockField.AddGhostBlock (DropBlock.CreateBlock(blockType, blockID, hard, 1, 1));
+				blockField.AddNewBlock (DropBlock.CreateBlock(blockType, blockID, shape, 1, 1));
+				blockField.AddGhostBlock (DropBlock.CreateBlock(blockType, blockID, shape, 1, 1));
 			}      		
 			Destroy (itemBarBlock.gameObject); //remove the block the player dragged into the field (it was just visual)
 		}

@@ -23,13 +23,13 @@ public class VertHandler : MonoBehaviour
         for (int i = 0; i < this.verts.Length; i++)
         {
             this.vertPos = base.transform.TransformPoint(this.verts[i]);
-            GameObject gameObject = new GameObject("handle");
-            gameObject.transform.position = this.vertPos;
+            GameObject handle = new GameObject("handle");
+            handle.transform.position = this.vertPos;
             // Parenting keeps the world position, so localPosition equals the original vertex
             // coordinates.
-            gameObject.transform.parent = base.transform;
-            gameObject.tag = "handle";
-            this.handles[i] = gameObject;
+            handle.transform.parent = base.transform;
+            handle.tag = "handle";
+            this.handles[i] = handle;
             print(this.vertPos);
         }
     }
