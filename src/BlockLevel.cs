@@ -50,9 +50,9 @@ public class BlockLevel : MonoBehaviour {
 		return grid[block.GetGX()+offsetX, block.GetGY()+offsetY].type;
 	}
 	public static void InitTileInfos () {
-		TextAsset csvFile = (TextAsset)Resources.Load("Maps/tiles", typeof(TextAsset));
+		TextAsset tilesFile = (TextAsset)Resources.Load("Maps/tiles", typeof(TextAsset));
 		XMLParser xml = new XMLParser();
-		XMLNode tileXML = xml.Parse(csvFile.text);
+		XMLNode tileXML = xml.Parse(tilesFile.text);
 		
 		int tileCount = tileXML.GetNodeList("tileset>0>tile").Count;
 		tileInfo = new TileInfo[256];
@@ -165,19 +165,19 @@ public class BlockLevel : MonoBehaviour {
 				
 				switch (id) 
 				{
-					case 13:
+					case (int)FRAME.GUN:
 						cell.gunInitObj.charType = CHAR_TYPE.GUNCHAR;
 						break;
-					case 16:
+					case (int)FRAME.GUNDIAN:
 						cell.gunInitObj.charType = CHAR_TYPE.GUNDIAN;
 						break;
-					case 48:
+					case (int)FRAME.DRONE:
 						cell.gunInitObj.charType = CHAR_TYPE.DRONE;
 						break;
-					case 64:
+					case (int)FRAME.WUTZI:
 						cell.gunInitObj.charType = CHAR_TYPE.WUTZI;
 						break;
-					case 80:
+					case (int)FRAME.CLEANBOT:
 						cell.gunInitObj.charType = CHAR_TYPE.CLEANBOT;
 						break;
 				}
@@ -186,8 +186,8 @@ public class BlockLevel : MonoBehaviour {
 				for (int p = 0; p < props; ++p)
 				{
 					string val = gunsXML.GetValue ("object>"+i+">properties>0>property>" + p + ">@value");
-					var temp = gunsXML.GetValue("object>"+i+">properties>0>property>" + p + ">@name");
-					switch (temp)
+					var propName = gunsXML.GetValue("object>"+i+">properties>0>property>" + p + ">@name");
+					switch (propName)
 					{
 						case "prison": cell.gunInitObj.inPrison = true; break;
 						case "hp": cell.gunInitObj.hp = 1+int.Parse(val); break;
@@ -444,7 +444,7 @@ public class BlockLevel : MonoBehaviour {
 				Cell cell = GetNewMapCellAt(x, y);
 				grid[x, gridHeight-1-y] = cell;
 				
-				if (grid[x, gridHeight-1-y].type == 0) {
+				if (grid[x, gridHeight-1-y].type == BLOCK_TYPE.NONE) {
 					if (GetNewGunCellAt(x, y) != null) {
 						grid[x, gridHeight-1-y] = GetNewGunCellAt(x, y);
 					}

@@ -8,13 +8,11 @@ using UnityEngine;
 [ExecuteInEditMode]
 public class VertHandler : MonoBehaviour
 {
-    // Fields
     private Mesh mesh;
     private Vector3[] verts;
     private Vector3 vertPos;
     private GameObject[] handles;
 
-    // Methods
     private void OnEnable()
     {
         // Reading .mesh gives this filter its own mesh instance, so edits do not reach the shared
@@ -22,31 +20,26 @@ public class VertHandler : MonoBehaviour
         this.mesh = base.GetComponent<MeshFilter>().mesh;
         this.verts = this.mesh.vertices;
         this.handles = new GameObject[this.verts.Length];
-        Vector3[] array = this.verts;
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < this.verts.Length; i++)
         {
-            Vector3 item = array[i];
-            this.vertPos = base.transform.TransformPoint(item);
-            GameObject gameObject = new GameObject("handle");
-            gameObject.transform.position = this.vertPos;
+            this.vertPos = base.transform.TransformPoint(this.verts[i]);
+            GameObject handle = new GameObject("handle");
+            handle.transform.position = this.vertPos;
             // Parenting keeps the world position, so localPosition equals the original vertex
             // coordinates.
-            gameObject.transform.parent = base.transform;
-            gameObject.tag = "handle";
-            this.handles[i] = gameObject;
+            handle.transform.parent = base.transform;
+            handle.tag = "handle";
+            this.handles[i] = handle;
             print(this.vertPos);
         }
     }
 
     private void OnDisable()
     {
-        GameObject[] array = this.handles;
-        GameObject[] array2 = array;
-        for (int i = 0; i < array2.Length; i++)
+        for (int i = 0; i < this.handles.Length; i++)
         {
-            GameObject obj2 = array2[i];
             // DestroyImmediate is required in edit mode. This removes this object's handles.
-            UnityEngine.Object.DestroyImmediate(obj2);
+            UnityEngine.Object.DestroyImmediate(this.handles[i]);
         }
     }
 
