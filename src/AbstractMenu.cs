@@ -37,9 +37,6 @@ public abstract class AbstractMenu : MonoBehaviour {
 	protected string[,] menuItemsFlags;
 	
 		
-	protected AbstractMenu () {
-	}
-
 	protected virtual void Initialize() {
 		// Spacing is measured from placeholder children already under the container, so it needs
 		// at least two of them; with one, the division is by zero.
@@ -94,17 +91,17 @@ public abstract class AbstractMenu : MonoBehaviour {
 		int len = menuLength[currentMenuIdx];
 		for(int i=0; i<len; i++) {
 			string text    = menuItems[currentMenuIdx,i];
-			string textBis = menuItemsFlags[currentMenuIdx,i];
+			string flagText = menuItemsFlags[currentMenuIdx,i];
 			GameObject menuItem = (GameObject) Instantiate(menuItemPrototype);
 			menuItem.name = text;
-			GUIText tmp = menuItem.GetComponent<GUIText>();
+			GUIText label = menuItem.GetComponent<GUIText>();
 			// A flags entry must not be null here, or Equals throws.
-			if(!textBis.Equals(String.Empty))
-				text += ": " + textBis;
+			if(!flagText.Equals(String.Empty))
+				text += ": " + flagText;
 			// The selected item is marked by wrapping it in angle brackets.
 			if(i == currentMenuItemIdx) 
 				text = "<" + text +">";
-			tmp.text = text;
+			label.text = text;
 			menuItem.transform.parent = container.transform;
 			
 			menuItem.transform.localPosition = new Vector3(0, (-i)*MENU_ITEM_DISTANCE, 0);

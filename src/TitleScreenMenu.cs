@@ -36,11 +36,11 @@ public class TitleScreenMenu : AbstractMenu
 										{String.Empty, String.Empty, String.Empty, String.Empty, String.Empty},
 										{null, null, null, null, null}};
 		
-		menuItemsFlags[2,0] = (SoundManager.SM.MusicOn ? MsgUtils.I.Msg("ON") : MsgUtils.I.Msg("OFF"));
-		menuItemsFlags[2,1] = (SoundManager.SM.SoundOn ? MsgUtils.I.Msg("ON") : MsgUtils.I.Msg("OFF"));
-		menuItemsFlags[2,2] = MsgUtils.I.Msg("LANG");
-		menuItemsFlags[2,3] = (String.Empty);
-		menuItemsFlags[2,4] = (String.Empty);
+		menuItemsFlags[MENU_OPTIONS,MENU_OPTIONS_MUSIC] = (SoundManager.SM.MusicOn ? MsgUtils.I.Msg("ON") : MsgUtils.I.Msg("OFF"));
+		menuItemsFlags[MENU_OPTIONS,MENU_OPTIONS_SOUND] = (SoundManager.SM.SoundOn ? MsgUtils.I.Msg("ON") : MsgUtils.I.Msg("OFF"));
+		menuItemsFlags[MENU_OPTIONS,MENU_OPTIONS_LANGUAGE] = MsgUtils.I.Msg("LANG");
+		menuItemsFlags[MENU_OPTIONS,MENU_OPTIONS_RESET] = (String.Empty);
+		menuItemsFlags[MENU_OPTIONS,MENU_OPTIONS_BACK] = (String.Empty);
 		
 		return SLOT_MENU;
 	}
@@ -105,12 +105,12 @@ public class TitleScreenMenu : AbstractMenu
 			switch(currentMenuItemIdx) {
 				case MENU_OPTIONS_MUSIC:
 					SoundManager.SM.MusicOn = !SoundManager.SM.MusicOn;
-					menuItemsFlags[2, 0] = SoundManager.SM.MusicOn ? MsgUtils.I.Msg("ON") : MsgUtils.I.Msg("OFF");
+					menuItemsFlags[MENU_OPTIONS, MENU_OPTIONS_MUSIC] = SoundManager.SM.MusicOn ? MsgUtils.I.Msg("ON") : MsgUtils.I.Msg("OFF");
 					UpdateMenu();
 					break;
 				case MENU_OPTIONS_SOUND:
 					SoundManager.SM.SoundOn = !SoundManager.SM.SoundOn;
-					menuItemsFlags[2, 1] = SoundManager.SM.SoundOn ? MsgUtils.I.Msg("ON") : MsgUtils.I.Msg("OFF");
+					menuItemsFlags[MENU_OPTIONS, MENU_OPTIONS_SOUND] = SoundManager.SM.SoundOn ? MsgUtils.I.Msg("ON") : MsgUtils.I.Msg("OFF");
 					UpdateMenu();
 					break;				
 				case MENU_OPTIONS_LANGUAGE:
