@@ -33,26 +33,26 @@ public class Item : MonoBehaviour
         int ret = 0;
         switch (itemID)
         {
-            case 17:
-                ret = 139;
+            case (int)ITEM.FUSE:
+                ret = (int)FRAME.FUSE;
                 break;
-            case 18:
-                ret = 65;
+            case (int)ITEM.SOIL:
+                ret = (int)FRAME.SOIL;
                 break;
-            case 19:
-                ret = 66;
+            case (int)ITEM.SOIL_HARD:
+                ret = (int)FRAME.SOIL_HARD;
                 break;
-            case 20:
-                ret = 67;
+            case (int)ITEM.WOOD_BRICK:
+                ret = (int)FRAME.WOOD_BRICK;
                 break;
-            case 21:
-                ret = 67;
+            case (int)ITEM.WOOD:
+                ret = (int)FRAME.WOOD_BRICK;
                 break;
-            case 22:
-                ret = 17;
+            case (int)ITEM.STONE:
+                ret = (int)FRAME.STONE;
                 break;
-            case 23:
-                ret = 2;
+            case (int)ITEM.HARD_STONE:
+                ret = (int)FRAME.HARD_STONE;
                 break;
         }
         return ret;
@@ -61,34 +61,34 @@ public class Item : MonoBehaviour
     /// <summary>
     /// Block 68 also yields item 20, and block 7 keeps its ID 7; any other block ID gives 0.
     /// </summary>
-    public static int GetBlockToItemID(int itemID)
+    public static int GetBlockToItemID(int blockID)
     {
         int ret = 0;
-        switch (itemID)
+        switch (blockID)
         {
-            case 139:
-                ret = 17;
+            case (int)FRAME.FUSE:
+                ret = (int)ITEM.FUSE;
                 break;
-            case 65:
-                ret = 18;
+            case (int)FRAME.SOIL:
+                ret = (int)ITEM.SOIL;
                 break;
-            case 66:
-                ret = 19;
+            case (int)FRAME.SOIL_HARD:
+                ret = (int)ITEM.SOIL_HARD;
                 break;
-            case 67:
-                ret = 20;
+            case (int)FRAME.WOOD_BRICK:
+                ret = (int)ITEM.WOOD_BRICK;
                 break;
-            case 68:
-                ret = 20;
+            case (int)FRAME.WOOD:
+                ret = (int)ITEM.WOOD_BRICK;
                 break;
             case 7:
                 ret = 7;
                 break;
-            case 17:
-                ret = 22;
+            case (int)FRAME.STONE:
+                ret = (int)ITEM.STONE;
                 break;
-            case 2:
-                ret = 23;
+            case (int)FRAME.HARD_STONE:
+                ret = (int)ITEM.HARD_STONE;
                 break;
         }
         return ret;
@@ -147,7 +147,7 @@ public class Item : MonoBehaviour
     public static void CollectItem(int itemID, GameObject go)
     {
         // Item 15 becomes a random item from 2 to 7.
-        if (itemID == 15)
+        if (itemID == (int)ITEM.RANDOM)
         {
             itemID = UnityEngine.Random.Range(2, 8);
         }
@@ -162,19 +162,19 @@ public class Item : MonoBehaviour
 
         // Item 55 adds nothing to the inventory, and IDs 17 and up enter the inventory as blocks,
         // not items.
-        if (itemID == 56) // Klein-Portal verarzten
+        if (itemID == (int)ITEM.REPAIRKIT) // Klein-Portal verarzten
         {
             ItemBar.INVENTAR.AddItemWithAni(itemID, go);
         }
-        else if (itemID == 55) // Klein-Portal reparieren
+        else if (itemID == (int)ITEM.CHIPS) // Klein-Portal reparieren
         {
             // wird in WENTI gecheckt
         }
         else if (itemID >= 17)
         {
             BLOCK_TYPE type = BlockLevel.GetTypeInfo(GetItemToBlockID(itemID)).type;
-            int[][] bField = BlockField.GetNextShape();
-            ItemBar.INVENTAR.AddBlockWithAni(type, GetItemToBlockID(itemID), bField, go);
+            int[][] shape = BlockField.GetNextShape();
+            ItemBar.INVENTAR.AddBlockWithAni(type, GetItemToBlockID(itemID), shape, go);
         }
         else
         {
