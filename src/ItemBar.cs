@@ -38,7 +38,7 @@ public class ItemBar : MonoBehaviour {
 	public ItemBarType itemBarType;
 	
 	
-	// STAND IN METHODS //
+	// STATIC METHODS //
 	
 	public static void ActivateItembars() {
 		// DontRequireReceiver lets tagged objects without the method be skipped without an error.
@@ -220,7 +220,7 @@ public class ItemBar : MonoBehaviour {
 			SetPos(b, data.Count-1);
 		}
 		
-		IsItemVisible(b);
+		UpdateItemVisibility(b);
 		UpdateInvisibleItems();
 	}
 	/// <summary>
@@ -233,7 +233,7 @@ public class ItemBar : MonoBehaviour {
 	
 	private void SetPos(ItemBarBlock b, int pos) {
 		b.SetPos(GetSlotPos(pos));
-		IsItemVisible(b);
+		UpdateItemVisibility(b);
 	}
 		
 	
@@ -243,7 +243,7 @@ public class ItemBar : MonoBehaviour {
 		// iTween oncomplete target for the flights and for MoveToPos slides.
 		objectsToWait.Remove(item.gameObject);
 		if(this == INVENTAR) {
-			IsItemVisible(item);
+			UpdateItemVisibility(item);
 			UpdateInvisibleItems();
 		} else if (this == SAFE) {
 			
@@ -267,7 +267,7 @@ public class ItemBar : MonoBehaviour {
 		}
 	} 
 	
-	private void IsItemVisible(ItemBarBlock item) {
+	private void UpdateItemVisibility(ItemBarBlock item) {
 		// Inventory slot 10 sits at x = -123 - 27 = -150, left of itemBaseX, so blocks beyond
 		// MAX_SLOTS are hidden.
 		if (item.transform.localPosition.x < itemBaseX) {
@@ -407,12 +407,12 @@ public class ItemBar : MonoBehaviour {
 		if(s.type == BLOCK_TYPE.ITEM) {
 			itemBarBlock.InitItem(s.tileID);
 		}
-		else if(s.type == BlockLevel.GetTypeInfo(138).type && s.tileID == 138 ) {
-			itemBarBlock.InitItem(4);
+		else if(s.type == BlockLevel.GetTypeInfo((int)FRAME.TNT).type && s.tileID == (int)FRAME.TNT ) {
+			itemBarBlock.InitItem((int)ITEM.TNT);
 		}
 		
-		else if(s.type == BlockLevel.GetTypeInfo(15).type && s.tileID == 15 ) {
-			itemBarBlock.InitItem(6);
+		else if(s.type == BlockLevel.GetTypeInfo((int)FRAME.CONTAINER).type && s.tileID == (int)FRAME.CONTAINER ) {
+			itemBarBlock.InitItem((int)ITEM.CONTAINER);
 		} 
 		
 		else {
