@@ -59,14 +59,12 @@ public class ItemBG : MonoBehaviour
     IEnumerator FadeOut()
     {
         float t = 1f;
-        float a = 1;
         // With time = 1, alpha falls from 1 to 0.3 in about 0.7 s, then FadeIn rises back to 1 in
         // about 0.7 s.
         while (t > minAlpha)
         {
             t -= Time.deltaTime / time;
-            a = t;
-            c.a = a;
+            c.a = t;
             Block.Colorize(this.gameObject, c);
             yield return null;
         }
@@ -77,12 +75,10 @@ public class ItemBG : MonoBehaviour
     IEnumerator FadeIn()
     {
         float t = minAlpha;
-        float a = 1f;
         while (t <= 1f)
         {
             t += Time.deltaTime / time;
-            a = t;
-            c.a = a;
+            c.a = t;
             Block.Colorize(this.gameObject, c);
             yield return null;
         }

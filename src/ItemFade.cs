@@ -12,7 +12,7 @@ public class ItemFade : MonoBehaviour {
 	}
 	
 	private void Start() {
-		spritemap.SetFrameNum(62);
+		spritemap.SetFrameNum((int)ITEM.FADE);
 	}
 	
 	private void FixedUpdate() {
