@@ -18,7 +18,7 @@ public class GuiCamera2 : MonoBehaviour {
 		guiTextRoot.transform.localScale = scale;
 	} 
 	
-	void CalculateAligments() {
+	void CalculateAlignments() {
 		Vector3 ll = this.camera.ViewportToWorldPoint(new Vector3(0f, 0f, 0f));
 		Vector3 ur = this.camera.ViewportToWorldPoint(new Vector3(1f, 1f, 0f));
 		
@@ -45,7 +45,7 @@ public class GuiCamera2 : MonoBehaviour {
 		// Scale first, then fonts, then alignment.
 		UnifyCoordinateSystems();
 		CalculateFontSize();
-		CalculateAligments();
+		CalculateAlignments();
 	}
 	
 	void Start () {

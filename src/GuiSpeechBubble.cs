@@ -15,7 +15,7 @@ public class GuiSpeechBubble : MonoBehaviour {
     const string P_TAG = "[P]";
     const string BR_TAG = "[BR]";
     const string B_TAG = "[B]";
-    const string M_TAG = "[H]";
+    const string H_TAG = "[H]";
     const string GOAL_TAG = "[G]";
     const string BONUS_GOAL_TAG = "[BG]";
     const string PAUSE_TAG = "[PAUSE]";
@@ -283,16 +283,16 @@ public class GuiSpeechBubble : MonoBehaviour {
         GUIText guiText = bubbleTextGos[i].GetComponent<GUIText>();
         
         Regex rgxCustomTags = new Regex(@"\[[^\]]+\]");
-        String up = rgxCustomTags.Replace(paragraphs[i].Replace(BR_TAG, "\n"), string.Empty);
+        String plainText = rgxCustomTags.Replace(paragraphs[i].Replace(BR_TAG, "\n"), string.Empty);
         
         // need space in place to account for size of button
         if (confirmRequired && lastLine) {
             // Placeholder width for the confirm button; it is cut again below when the text is not
             // animated.
-            up += " XX";
+            plainText += " XX";
         }
         
-        guiText.text = up;
+        guiText.text = plainText;
         Rect rpos = guiText.GetScreenRect();
         
         Vector3 topleft = guiCam.camera.ScreenToWorldPoint(new Vector3(rpos.xMin, rpos.yMin, 0f));
@@ -315,7 +315,7 @@ public class GuiSpeechBubble : MonoBehaviour {
         }
         
         if (!animateText && confirmRequired && lastLine) {
-            guiText.text = up.Substring(0, up.Length - " XX".Length);
+            guiText.text = plainText.Substring(0, plainText.Length - " XX".Length);
         }
         
         return r;
@@ -581,7 +581,7 @@ public class GuiSpeechBubble : MonoBehaviour {
                     guiText.text += "<b>";
                 }
             }
-            else if (txt.StartsWith(M_TAG)) {
+            else if (txt.StartsWith(H_TAG)) {
                 rtHighlight = !rtHighlight;
                 currentTextDisplayIdx = _CalcNextCurrentTextDisplayIdx(currentTextDisplayIdx, txt, 1);
                 if (rtHighlight) {
@@ -608,8 +608,7 @@ public class GuiSpeechBubble : MonoBehaviour {
                     guiText.text = rgxClosingTag.Replace(guiText.text, string.Empty);
                 }
                 
-                string s = " ";
-                if (paragraphs[currentTextBoxIdx][currentTextDisplayIdx].ToString().Equals(s)) {
+                if (paragraphs[currentTextBoxIdx][currentTextDisplayIdx].ToString().Equals(" ")) {
                     sfxCnt = 0;
                     print("found space");
                 }
