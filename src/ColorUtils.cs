@@ -4,11 +4,6 @@ using UnityEngine;
 
 public class ColorUtils
 {
-    public ColorUtils()
-    {
-        
-    }
-
   /// <summary>
   /// Alpha is dropped and digits are uppercase, e.g. (255, 128, 0) gives "FF8000".
   /// </summary>

@@ -664,8 +664,6 @@ public class SaveMap {
 	public bool isLocked;			// map has not yet been entered = locked
 	public bool primary;			// map has all items
 	public bool secondary;			// map has all secondary items
-	
-	public SaveMap () { }
 }
 
 [Serializable]

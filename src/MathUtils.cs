@@ -6,12 +6,6 @@ using UnityEngine;
 /// </summary>
 public class MathUtils : MonoBehaviour
 {
-    public MathUtils()
-    {
-        
-    }
-
-    // Methods
     public static int[] SplitToInt(string str)
     {
         // "1,2,3" gives {1,2,3}. An empty item such as in "1,,2" makes int.Parse throw.

@@ -1,15 +1,8 @@
 using System;
 using UnityEngine;
-using System.Runtime.CompilerServices;
 
 public class SpriteUtils
 {
-  public SpriteUtils()
-  {
-      
-  }
-    
-
   /// <summary>
   /// Alpha is dropped, e.g. (0, 255, 16) gives "00FF10".
   /// </summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using System.Runtime.CompilerServices;
 
 /// <summary>
 /// Plays frame sequences from an atlas by rewriting the UVs of a four-vertex quad. Initialize must
@@ -17,13 +16,11 @@ public class Spritemap : MonoBehaviour
     /// </summary>
     public class Anim
     {
-        // Fields
         public int[] _frames;
         public int _frameCnt;
         public float _frameRate;
         public bool _loop;
 
-        // Methods
         public Anim(int[] frames, float frameRate, bool loop)
         {
             this._frames = frames;
@@ -33,7 +30,6 @@ public class Spritemap : MonoBehaviour
         }
     }
 
-    // Fields
     public Action callback;
     public bool keepCallback;
     protected Atlas a;
@@ -44,7 +40,6 @@ public class Spritemap : MonoBehaviour
     public Spritemap.Anim _anim;
     protected Material _material;
 
-    // Methods
     public void Initialize(ATLAS_ID atlasID)
     {
         this.a = Atlas.GetAtlas(atlasID);

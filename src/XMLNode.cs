@@ -1,15 +1,8 @@
 using System;
 using System.Collections;
-using System.Runtime.CompilerServices;
 
 public class XMLNode : Hashtable
 {
-    public XMLNode()
-    {
-
-    }
-
-    // Methods
     public XMLNodeList GetNodeList(string path)
     {
         return this.GetObject(path) as XMLNodeList;

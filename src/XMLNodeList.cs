@@ -1,15 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 
 public class XMLNodeList : ArrayList
 {
-    public XMLNodeList()
-    {
-        
-    }
-
-    // Methods
     public XMLNode Pop()
     {
         XMLNode node = null;
