@@ -114,7 +114,6 @@ public class CoreScript : MonoBehaviour {
 	protected void CamFlight(Vector3 pos, float time, string dir = "none" ) {
 
 		camAnimationRunning = true;
-		Vector3 tp = Vector3.zero;
 		switch (dir) { 
 		case "x":
 			pos.x -= 1;

@@ -37,7 +37,7 @@ public class XMLNode : Hashtable
                 var value = node[parts[i]];
                 if (value is System.Collections.ArrayList)
                 {
-                    list = (XMLNodeList)(value as System.Collections.ArrayList);
+                    list = (XMLNodeList)value;
                     inList = true;
                 }
                 else

@@ -5,9 +5,8 @@ public class XMLNodeList : ArrayList
 {
     public XMLNode Pop()
     {
-        XMLNode node = null;
         // Throws on an empty list.
-        node = (XMLNode)this[base.Count - 1];
+        XMLNode node = (XMLNode)this[base.Count - 1];
         base.Remove(node);
         return node;
     }
