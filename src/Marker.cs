@@ -37,7 +37,7 @@ public class Marker : MonoBehaviour
 	{
 		Spritemap spritemap = spriteGO.GetComponent<Spritemap>();
 		spritemap.Initialize(ATLAS_ID.TERRAIN);
-		spritemap.SetFrameNum(125);
+		spritemap.SetFrameNum((int)FRAME.MARKER);
 		GetComponent<Block>().SetPos(gx, gy);
 		
 		AniDown();

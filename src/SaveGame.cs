@@ -110,7 +110,7 @@ public class SaveGame : MonoBehaviour {
 
         Debug.Log("reset");
 
-        for (int i = 0; i <= 2; i++) {
+        for (int i = 0; i < MAX_SAVE_DATA; i++) {
             slots[i] = new SaveData(i + 1);
         }
         Save();
