@@ -341,45 +341,45 @@ public class InputGame : InputManager
 		{
 			if (debug_left)
 			{
-				Vector3 tmp = Camera.mainCamera.transform.localPosition;
-				tmp.x -= speed * Time.deltaTime;
-				Camera.mainCamera.transform.localPosition = tmp;
+				Vector3 pos = Camera.mainCamera.transform.localPosition;
+				pos.x -= speed * Time.deltaTime;
+				Camera.mainCamera.transform.localPosition = pos;
 			}
 
 			else if (debug_right)
 			{
-				Vector3 tmp = Camera.mainCamera.transform.localPosition;
-				tmp.x += speed * Time.deltaTime;
-				Camera.mainCamera.transform.localPosition = tmp;
+				Vector3 pos = Camera.mainCamera.transform.localPosition;
+				pos.x += speed * Time.deltaTime;
+				Camera.mainCamera.transform.localPosition = pos;
 			}
 
 			if (debug_down)
 			{
-				Vector3 tmp = Camera.mainCamera.transform.localPosition;
-				tmp.y -= speed * Time.deltaTime;
-				Camera.mainCamera.transform.localPosition = tmp;
+				Vector3 pos = Camera.mainCamera.transform.localPosition;
+				pos.y -= speed * Time.deltaTime;
+				Camera.mainCamera.transform.localPosition = pos;
 			}
 
 			else if (debug_up)
 			{
-				Vector3 tmp = Camera.mainCamera.transform.localPosition;
-				tmp.y += speed * Time.deltaTime;
-				Camera.mainCamera.transform.localPosition = tmp;
+				Vector3 pos = Camera.mainCamera.transform.localPosition;
+				pos.y += speed * Time.deltaTime;
+				Camera.mainCamera.transform.localPosition = pos;
 			}
 
 			if (debug_forward)
 			{
-				Vector3 tmp = Camera.mainCamera.transform.localPosition;
-				tmp.z += speed * Time.deltaTime;
-				Camera.mainCamera.transform.localPosition = tmp;
+				Vector3 pos = Camera.mainCamera.transform.localPosition;
+				pos.z += speed * Time.deltaTime;
+				Camera.mainCamera.transform.localPosition = pos;
 				Camera.main.orthographicSize -= speed * Time.deltaTime;
 			}
 
 			else if (debug_backward)
 			{
-				Vector3 tmp = Camera.mainCamera.transform.localPosition;
-				tmp.z -= speed * Time.deltaTime;
-				Camera.mainCamera.transform.localPosition = tmp;
+				Vector3 pos = Camera.mainCamera.transform.localPosition;
+				pos.z -= speed * Time.deltaTime;
+				Camera.mainCamera.transform.localPosition = pos;
 				Camera.main.orthographicSize += speed * Time.deltaTime;
 			}
 		}

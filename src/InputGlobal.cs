@@ -16,8 +16,8 @@ public class InputGlobal : MonoBehaviour
 		{
 			if ((GameObject.Find("GUIFPS") != null) && !GameManager.I.Demo)
 			{
-				var tmp = GameObject.Find("GUIFPS").GetComponent("GUIText").guiText;
-				tmp.enabled = !tmp.enabled;
+				var fpsText = GameObject.Find("GUIFPS").GetComponent("GUIText").guiText;
+				fpsText.enabled = !fpsText.enabled;
 			}
 		}
 
