@@ -17,10 +17,10 @@ public static class GameObjectExtensions {
         }
     }
 
-    public static void SetVisibility(this GameObject gameObject, bool tf) {
+    public static void SetVisibility(this GameObject gameObject, bool visible) {
         Renderer[] components = gameObject.GetComponentsInChildren<Renderer>();
         foreach (Renderer r in components) {
-            r.enabled = tf;
+            r.enabled = visible;
         }
     }
 

@@ -24,10 +24,10 @@ public class MathUtils : MonoBehaviour
     /// </summary>
     public static int[][] Rotate2DArray(int[][] source)
     {
-        int index2 = source[0].Length;
+        int columns = source[0].Length;
         int length = source.Length;
-        int[][] result = new int[index2][];
-        for (int i = index2 - 1; i >= 0; i--)
+        int[][] result = new int[columns][];
+        for (int i = columns - 1; i >= 0; i--)
         {
             result[i] = new int[length];
             for (int j = 0; j < length; j++)
@@ -59,15 +59,15 @@ public class MathUtils : MonoBehaviour
         float swap;
         if (r.width < 0)
         {
-            float btemp = r.x;
+            float x = r.x;
             r.width = swap = r.width * -1;
-            r.x = btemp - swap;
+            r.x = x - swap;
         }
         if (r.height < 0)
         {
-            float btemp = r.y;
+            float y = r.y;
             r.height = swap = r.height * -1;
-            r.y = btemp - swap;
+            r.y = y - swap;
         }
     }
 

@@ -46,18 +46,18 @@ public class MsgUtils
         XMLNode xml = parser.Parse(txt.text);
         int cnt = xml.GetNodeList("messages>0>item").Count;
         // Tabs and line breaks become spaces, then runs of two or more spaces collapse to one.
-        Regex spaceKill = new Regex(@"\t");
-        Regex spaceKill2 = new Regex(@"\r\n");
-        Regex spaceKill3 = new Regex(@"\n");
-        Regex spaceKill4 = new Regex(@"  +");
+        Regex tabRegex = new Regex(@"\t");
+        Regex crlfRegex = new Regex(@"\r\n");
+        Regex lfRegex = new Regex(@"\n");
+        Regex spaceRunRegex = new Regex(@"  +");
         for (int i = 0; i < cnt; ++i)
         {
             string key = xml.GetValue("messages>0>item>" + i + ">@key");
             string value = (string)xml.GetNode("messages>0>item>" + i)["_text"];
-            value = spaceKill.Replace(value, " ");
-            value = spaceKill2.Replace(value, " ");
-            value = spaceKill3.Replace(value, " ");
-            value = spaceKill4.Replace(value, " ");
+            value = tabRegex.Replace(value, " ");
+            value = crlfRegex.Replace(value, " ");
+            value = lfRegex.Replace(value, " ");
+            value = spaceRunRegex.Replace(value, " ");
             value = value.Trim();
             // A duplicate key makes Add throw, which stops loading at that item.
             dict.Add(key, value);

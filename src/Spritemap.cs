@@ -32,7 +32,7 @@ public class Spritemap : MonoBehaviour
 
     public Action callback;
     public bool keepCallback;
-    protected Atlas a;
+    protected Atlas atlas;
     public int _frame;
     protected int _index;
     protected bool _isPlaying;
@@ -42,12 +42,12 @@ public class Spritemap : MonoBehaviour
 
     public void Initialize(ATLAS_ID atlasID)
     {
-        this.a = Atlas.GetAtlas(atlasID);
+        this.atlas = Atlas.GetAtlas(atlasID);
     }
 
     public void Initialize(Atlas atlas)
     {
-        this.a = atlas;
+        this.atlas = atlas;
     }
 
     /// <summary>
@@ -109,18 +109,18 @@ public class Spritemap : MonoBehaviour
 
     public void SetFrame(int row, int column)
     {
-        this._frame = this.a.FrameIdxFromRowAndCol(row, column);
+        this._frame = this.atlas.FrameIdxFromRowAndCol(row, column);
         this.UpdateFrame();
     }
 
     public int GetFrameRow()
     {
-        return this.a.GetRowFromFrameIdx(this._frame);
+        return this.atlas.GetRowFromFrameIdx(this._frame);
     }
 
     public int GetFrameColumn()
     {
-        return this.a.GetColFromFrameIdx(this._frame);
+        return this.atlas.GetColFromFrameIdx(this._frame);
     }
 
     public void SetFrameNum(int frameNum)
@@ -142,11 +142,11 @@ public class Spritemap : MonoBehaviour
         if (meshFilter.mesh.vertexCount == 4)
         {
             Vector2[] uvs = new Vector2[meshFilter.mesh.uv.Length];
-            this.a.SetCurrentFrame(this._frame, true);
-            uvs[0] = this.a.GetLowerLeftUV();
-            uvs[1] = this.a.GetLowerRightUV();
-            uvs[2] = this.a.GetUpperLeftUV();
-            uvs[3] = this.a.GetUpperRightUV();
+            this.atlas.SetCurrentFrame(this._frame, true);
+            uvs[0] = this.atlas.GetLowerLeftUV();
+            uvs[1] = this.atlas.GetLowerRightUV();
+            uvs[2] = this.atlas.GetUpperLeftUV();
+            uvs[3] = this.atlas.GetUpperRightUV();
             meshFilter.mesh.uv = uvs;
         }
     }
