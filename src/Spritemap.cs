@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using System.Runtime.CompilerServices;
 
 /// <summary>
 /// Plays frame sequences from an atlas by rewriting the UVs of a four-vertex quad. Initialize must
@@ -17,13 +16,11 @@ public class Spritemap : MonoBehaviour
     /// </summary>
     public class Anim
     {
-        // Fields
         public int[] _frames;
         public int _frameCnt;
         public float _frameRate;
         public bool _loop;
 
-        // Methods
         public Anim(int[] frames, float frameRate, bool loop)
         {
             this._frames = frames;
@@ -33,10 +30,9 @@ public class Spritemap : MonoBehaviour
         }
     }
 
-    // Fields
     public Action callback;
     public bool keepCallback;
-    protected Atlas a;
+    protected Atlas atlas;
     public int _frame;
     protected int _index;
     protected bool _isPlaying;
@@ -44,15 +40,14 @@ public class Spritemap : MonoBehaviour
     public Spritemap.Anim _anim;
     protected Material _material;
 
-    // Methods
     public void Initialize(ATLAS_ID atlasID)
     {
-        this.a = Atlas.GetAtlas(atlasID);
+        this.atlas = Atlas.GetAtlas(atlasID);
     }
 
     public void Initialize(Atlas atlas)
     {
-        this.a = atlas;
+        this.atlas = atlas;
     }
 
     /// <summary>
@@ -114,18 +109,18 @@ public class Spritemap : MonoBehaviour
 
     public void SetFrame(int row, int column)
     {
-        this._frame = this.a.FrameIdxFromRowAndCol(row, column);
+        this._frame = this.atlas.FrameIdxFromRowAndCol(row, column);
         this.UpdateFrame();
     }
 
     public int GetFrameRow()
     {
-        return this.a.GetRowFromFrameIdx(this._frame);
+        return this.atlas.GetRowFromFrameIdx(this._frame);
     }
 
     public int GetFrameColumn()
     {
-        return this.a.GetColFromFrameIdx(this._frame);
+        return this.atlas.GetColFromFrameIdx(this._frame);
     }
 
     public void SetFrameNum(int frameNum)
@@ -147,11 +142,11 @@ public class Spritemap : MonoBehaviour
         if (meshFilter.mesh.vertexCount == 4)
         {
             Vector2[] uvs = new Vector2[meshFilter.mesh.uv.Length];
-            this.a.SetCurrentFrame(this._frame, true);
-            uvs[0] = this.a.GetLowerLeftUV();
-            uvs[1] = this.a.GetLowerRightUV();
-            uvs[2] = this.a.GetUpperLeftUV();
-            uvs[3] = this.a.GetUpperRightUV();
+            this.atlas.SetCurrentFrame(this._frame, true);
+            uvs[0] = this.atlas.GetLowerLeftUV();
+            uvs[1] = this.atlas.GetLowerRightUV();
+            uvs[2] = this.atlas.GetUpperLeftUV();
+            uvs[3] = this.atlas.GetUpperRightUV();
             meshFilter.mesh.uv = uvs;
         }
     }

@@ -1,15 +1,8 @@
 using System;
 using System.Collections;
-using System.Runtime.CompilerServices;
 
 public class XMLNode : Hashtable
 {
-    public XMLNode()
-    {
-
-    }
-
-    // Methods
     public XMLNodeList GetNodeList(string path)
     {
         return this.GetObject(path) as XMLNodeList;
@@ -44,7 +37,7 @@ public class XMLNode : Hashtable
                 var value = node[parts[i]];
                 if (value is System.Collections.ArrayList)
                 {
-                    list = (XMLNodeList)(value as System.Collections.ArrayList);
+                    list = (XMLNodeList)value;
                     inList = true;
                 }
                 else

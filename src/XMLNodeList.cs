@@ -1,20 +1,12 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 
 public class XMLNodeList : ArrayList
 {
-    public XMLNodeList()
-    {
-        
-    }
-
-    // Methods
     public XMLNode Pop()
     {
-        XMLNode node = null;
         // Throws on an empty list.
-        node = (XMLNode)this[base.Count - 1];
+        XMLNode node = (XMLNode)this[base.Count - 1];
         base.Remove(node);
         return node;
     }
