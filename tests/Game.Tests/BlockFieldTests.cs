@@ -18,8 +18,8 @@ public class BlockFieldTests
 	public void BlockFallsMovesTurnsAndLandsInTheGrid()
 	{
 		int[][] bar = new int[][] {new int[] {1, 1, 1, 1}};
-		field.AddNewBlock(DropBlock.CreateBlock(BLOCK_TYPE.STANDARD, 65, bar, 1, 1));
-		Block ghost = DropBlock.CreateBlock(BLOCK_TYPE.STANDARD, 65, bar, 1, 1);
+		field.AddNewBlock(DropBlock.CreateBlock(BLOCK_TYPE.STANDARD, (int)FRAME.SOIL, bar, 1, 1));
+		Block ghost = DropBlock.CreateBlock(BLOCK_TYPE.STANDARD, (int)FRAME.SOIL, bar, 1, 1);
 		field.AddGhostBlock(ghost);
 		DropBlock block = BlockField.currentBlock;
 		Assert.Equal(40, block.GetGX());

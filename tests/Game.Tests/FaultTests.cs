@@ -14,14 +14,14 @@ public class FieldFaultTests
 	public void HitWaterTurnsTheDeepWaterAboveIntoItsSurface()
 	{
 		StringWriter log = RuleTests.StartGrassLand();
-		Block water = RuleTests.Put(BLOCK_TYPE.LIQUID, 30, 7, 74);
-		RuleTests.Put(BLOCK_TYPE.LIQUID, 30, 8, 74);
+		Block water = RuleTests.Put(BLOCK_TYPE.LIQUID, 30, 7, (int)FRAME.WATER_DEEP);
+		RuleTests.Put(BLOCK_TYPE.LIQUID, 30, 8, (int)FRAME.WATER_DEEP);
 		Play.Run(Play.FRAME);
 
 		water.Hit(1, null);
 
-		Assert.Equal(73, BlockField.GetCell(30, 8).tileID);
-		Assert.Equal(74, BlockField.GetCell(30, 7).tileID);
+		Assert.Equal((int)FRAME.WATER_TOP, BlockField.GetCell(30, 8).tileID);
+		Assert.Equal((int)FRAME.WATER_DEEP, BlockField.GetCell(30, 7).tileID);
 		Assert.DoesNotContain("exception", log.ToString());
 	}
 

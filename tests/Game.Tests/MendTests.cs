@@ -27,7 +27,7 @@ public class MendTests
 		string prefs = Path.GetTempFileName();
 		Play.Start("GameScene", prefs);
 		// a new save has every slot empty (NONE); slot 1 gets a block
-		SaveGame.SG.GetSafe()[1] = new SafeObject(BLOCK_TYPE.STANDARD, 65, new int[][] { new int[] { 1, 1 } });
+		SaveGame.SG.GetSafe()[1] = new SafeObject(BLOCK_TYPE.STANDARD, (int)FRAME.SOIL, new int[][] { new int[] { 1, 1 } });
 		SaveGame.SG.Save();
 		SaveGame saved = SaveGame.SG;
 

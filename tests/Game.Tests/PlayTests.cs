@@ -339,7 +339,7 @@ public class SpaceShipPlayTests
 			Turn(gun, angle);
 			Vector2 target = gun.DrawTrajectory();
 			Block b = BlockField.GetBlockFromCell((int)target.x, (int)target.y);
-			if (Item.PickItemAt((int)target.x, (int)target.y) != null || (b != null && b.tileID == 138)) {
+			if (Item.PickItemAt((int)target.x, (int)target.y) != null || (b != null && b.tileID == (int)FRAME.TNT)) {
 				hits.Add(angle);
 			}
 		}

@@ -17,7 +17,7 @@ public class RuleTests
 	}
 
 	// a field block as a landed block leaves it
-	internal static Block Put(BLOCK_TYPE type, int gx, int gy, int tileID = 65)
+	internal static Block Put(BLOCK_TYPE type, int gx, int gy, int tileID = (int)FRAME.SOIL)
 	{
 		Block b = TerrainBlock.Create(type, tileID, gx, gy, BlockField.BF.gameObject);
 		Cell cell = BlockField.GetCell(gx, gy);
@@ -75,7 +75,7 @@ public class RuleTests
 		StringWriter log = StartGrassLand();
 		Gun player = GunUtils.I.guns.Find(g => g.isPlayer);
 		int count = ItemBar.INVENTAR.GetComponentsInChildren<ItemBarBlock>().Length;
-		GameObject item = Item.Create(2, player.GetGX(), player.GetGY(), BlockField.BF.gameObject, true).gameObject;
+		GameObject item = Item.Create((int)ITEM.AMMO, player.GetGX(), player.GetGY(), BlockField.BF.gameObject, true).gameObject;
 
 		Item.UpdateItemPos(ITEM_UPDATE.ALL);
 
@@ -108,12 +108,12 @@ public class RuleTests
 
 		Assert.Equal(MODE.MODE_GUNS_AIMING, GameSim.I.mode);
 		Assert.True(growing > 0);
-		Assert.Equal(9, BlockField.GetCell(26, 7).tileID);
+		Assert.Equal((int)FRAME.PLANT, BlockField.GetCell(26, 7).tileID);
 		Assert.Null(Item.PickItemAt(26, 7));
 		int cells = 0;
 		for (int x = 22; x < 58; x++) {
 			for (int y = 0; y < 23; y++) {
-				cells += BlockField.GetCell(x, y).tileID == 9 ? 1 : 0;
+				cells += BlockField.GetCell(x, y).tileID == (int)FRAME.PLANT ? 1 : 0;
 			}
 		}
 		// the landing cell and up to 12 grown from it
