@@ -5,8 +5,6 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Faults found by reading the code, each played through the game's own code: the field and its
-// blocks, the units, the speech bubbles and what stands between the game and the engine.
 [Collection("Engine")]
 public class FieldFaultTests
 {

@@ -2,7 +2,6 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The mends of commit 8ec55d5.
 [Collection("Engine")]
 public class MendTests
 {
