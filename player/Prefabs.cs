@@ -10,12 +10,10 @@ static class Prefabs {
 				typeof(BlockTop), typeof(BlockBottom), typeof(BlockDeco), typeof(BlockTreeDeco), typeof(Crosshair),
 				typeof(MuzzleFlash), typeof(StepNum), typeof(ItemBoxEdge), typeof(Incompatible), typeof(GunDeco),
 				typeof(ItemFade), typeof(BackgroundIsland) }) {
-			Type script = t;
-			Engine.RegisterPrefab(t.Name, () => Sprite(script.Name).With(script));
+			Engine.RegisterPrefab(t.Name, () => Sprite(t.Name).With(t));
 		}
 		foreach (string name in new string[] { "TerrainParticle", "GunHitParticle", "ChipsParticle", "SweatParticle" }) {
-			string n = name;
-			Engine.RegisterPrefab(n, () => Child(n, null).With(typeof(ParticleSystem)));
+			Engine.RegisterPrefab(name, () => Child(name, null).With(typeof(ParticleSystem)));
 		}
 		Engine.RegisterPrefab("Block", () => Sprite("Block").With(typeof(Block), typeof(TerrainBlock)));
 		Engine.RegisterPrefab("DropBlock", () => Quad("DropBlock").With(typeof(Block), typeof(DropBlock)));
