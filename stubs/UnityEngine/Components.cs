@@ -263,9 +263,3 @@ namespace UnityEngine
 		static RenderSettings() { Reset(); }
 	}
 }
-
-namespace UnityEngine.SocialPlatforms
-{
-	// scripts import this namespace; nothing in it is used
-	internal static class Placeholder { }
-}
