@@ -1,8 +1,5 @@
 public enum ITEM : int
 {
-	/// <summary>
-	/// Must match the number in blockitem.js, as the note on it says.
-	/// </summary>
 	MAX_FRAMES 	= 64,	// needs to match the number in blockitem.js
 
 	REPAIR		= 1,	// big medkit
@@ -32,9 +29,6 @@ public enum ITEM : int
   CHIPS   = 55,
   REPAIRKIT = 56,
 
-	/// <summary>
-	/// Runs as FADE, as its own note says.
-	/// </summary>
 	INCOMPATIBLE	= 63,	// not even an item one, executed as FADE
 	FADE 		    = 62
 }
