@@ -422,7 +422,7 @@ public class GrassLand : CoreScript {
         } else {
             // An item of tile 5 counts as set down only when it lands away from the player's own
             // cell.
-            if (block.type == BLOCK_TYPE.ITEM && (ITEM)block.tileID == ITEM.SPEED) {             
+            if (block.type == BLOCK_TYPE.ITEM && block.tileID == (int)ITEM.SPEED) {             
                 if (block.GetGX() != player.GetGX() || block.GetGY() != player.GetGY()) {
                     SpeedItemdown = true; 
                  } 
@@ -436,7 +436,7 @@ public class GrassLand : CoreScript {
                         isNoticeSetItem = true;
                         computer.SetMood(BoardComputer.MOOD.NORMAL);
                         ComputerSays("computer.tip.hititem");
-                        if ((ITEM)block.tileID == ITEM.SPEED) {
+                        if (block.tileID == (int)ITEM.SPEED) {
                             ItemBar.INVENTAR.AddItem((int)ITEM.SPEED, true);
                             GameManager.DelayCallback(0.1f, () => { });
                         }
