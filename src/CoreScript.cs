@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using System.Collections.Generic;
 
 public class CoreScript : MonoBehaviour {
 
@@ -25,8 +24,6 @@ public class CoreScript : MonoBehaviour {
 
 	protected bool camAnimationRunning = false;
 
-	static private Dictionary<string, int> ef;
-		
 	void Awake () {
 		I = this;
 		AwakeHandler ();

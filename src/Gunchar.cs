@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using System.Collections.Generic;
 public class Gunchar : MonoBehaviour
 {
 
@@ -69,8 +68,6 @@ public class Gunchar : MonoBehaviour
 		g.inPrison = true;
 	}
 
-	static Dictionary<string, int> fz;
-    
 	#endregion
 	#region INIT
 
