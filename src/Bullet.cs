@@ -24,8 +24,9 @@ public class Bullet : MonoBehaviour {
     
     /// <summary>
     /// Checks the four grid cells around pos, with x shifted one column left. Priority per cell is
-    /// a gun other than the owner, then an item, then a block. Returns the nearest hit within 1.8
-    /// of the cell centre, else null.
+    /// a gun other than the owner, then an item, then a block. A hit needs the cell that pos lies
+    /// in (the last one checked) to hold something; it then returns the nearest block within 1.8
+    /// of its cell centre, else null.
     /// </summary>
     public static Block CheckCollisionFromPos(Vector3 pos, Gun owner) {
         Block hitBlock = null;
@@ -74,7 +75,7 @@ public class Bullet : MonoBehaviour {
                 }
             }
         
-            if ( target != null && nearest_dist < 1.8 ) {
+            if ( cell_block != null && nearest_dist < 1.8 ) {
                 hitBlock = target;
             }
         }

@@ -24,13 +24,14 @@ public class FieldFaultTests
 	}
 
 	[Fact]
-	public void BulletHitsTheNearestBlockWhenTheLastCellLookedAtIsEmpty()
+	public void BulletHitsABlockOnlyFromInsideItsCell()
 	{
 		StringWriter log = RuleTests.StartGrassLand();
-		// the four cells around (30.5, 7.5) are 29-30 by 7-8; only 29,7 holds a block
+		// cell 29,7 covers x 29..30 and y 6..7; (30.5, 7.5) only passes next to it
 		Block block = RuleTests.Put(BLOCK_TYPE.STANDARD, 29, 7);
 
-		Assert.Same(block, Bullet.CheckCollisionFromPos(new Vector3(30.5f, 7.5f, 0), null));
+		Assert.Null(Bullet.CheckCollisionFromPos(new Vector3(30.5f, 7.5f, 0), null));
+		Assert.Same(block, Bullet.CheckCollisionFromPos(new Vector3(29.5f, 6.5f, 0), null));
 		Assert.DoesNotContain("exception", log.ToString());
 	}
 

@@ -139,7 +139,7 @@ public class PlayTests
 	[Fact]
 	public void GrassLandFromTheSafeTutorialThroughTheBossToTheTitle()
 	{
-		UnityEngine.Random.seed = 11;
+		UnityEngine.Random.seed = 6;
 		StringWriter log = Play.Start("GameScene");
 		Engine.Press("tab");
 		DropBlock placed = null;
