@@ -172,9 +172,10 @@ public class Item : MonoBehaviour
         }
         else if (itemID >= 17)
         {
-            BLOCK_TYPE type = BlockLevel.GetTypeInfo(GetItemToBlockID(itemID)).type;
+            int blockID = GetItemToBlockID(itemID);
+            BLOCK_TYPE type = BlockLevel.GetTypeInfo(blockID).type;
             int[][] shape = BlockField.GetNextShape();
-            ItemBar.INVENTAR.AddBlockWithAni(type, GetItemToBlockID(itemID), shape, go);
+            ItemBar.INVENTAR.AddBlockWithAni(type, blockID, shape, go);
         }
         else
         {
